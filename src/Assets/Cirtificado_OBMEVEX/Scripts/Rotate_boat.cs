@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Rotate_boat : MonoBehaviour {
+	
+	public Vector3 speed;
+	// Update is called once per frame
+	void Update ()
+	{
+		transform.Rotate(speed);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class lookatcamera : MonoBehaviour {
+	
+	public Camera cam;
+
+	void Update () 
+	{
+		transform.rotation = cam.transform.rotation;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CopyYRotation : MonoBehaviour 
+{
+	public Transform parent;
+	
+	void Update () 
+	{
+		transform.eulerAngles = parent.eulerAngles;
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections;
+
+public class BubbleGround : PowerUpGround
+{
+    public GameObject activate;
+    public AudioClip launch;
+
+    IEnumerator Start()
+    {
+        collider.enabled = false;
+        yield return new WaitForSeconds(0.25f);
+        collider.enabled = true;
+    }
+
+    void OnTriggerEnter(Collider coll)
+    {
+        if (coll.gameObject.layer == 19)
+            Destroy(gameObject);
+        if(coll.gameObject.layer != 8)
+            return;
+        collider.enabled = false;
+    }
+
+    public override PowerUpActive Activate(Car car)
+    {
+        GameObject pu = Instantiate(activate, transform.position, transform.rotation) as GameObject;
+        Destroy(gameObject, 0.2f);
+        renderer.enabled = false;
+        collider.enabled = false;
+        BubbleActive ba = pu.GetComponent<BubbleActive>();
+        ba.InitPowerUp(car);
+        audio.Play();
+        return ba;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PowerUpGround : MonoBehaviour
+{
+	public virtual PowerUpActive Activate(Car car)
+	{
+		return null;
+	}
+}

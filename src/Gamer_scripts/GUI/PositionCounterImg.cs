@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class PositionCounterImg : MonoBehaviour {
+	private string positions;
+	private int lastPos = -1;
+	private Texture[] pos;
+    private Vector3 oScale;
+
+	// Use this for initialization
+	void Start () 
+	{
+        pos = GM.positionImages;
+        oScale = transform.localScale;
+    }
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		int i = GM.GetPosition(GM.mainCar);
+
+		if(this.lastPos != i)
+		{
+            int j = Mathf.Clamp(this.lastPos = i, 0, pos.Length - 1);
+            renderer.material.mainTexture = pos[j];
+
+			iTween.Stop(gameObject);
+            transform.localScale = oScale;
+            iTween.PunchScale(gameObject, Vector3.one * 0.5f, 1);
+		}
+	}
+}

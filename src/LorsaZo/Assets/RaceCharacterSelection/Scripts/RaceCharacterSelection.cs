@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class RaceCharracterSelection : MonoBehaviour {
+	public static string CharracterName;
+	
+	public static void SaveCharracter (GameObject CharName) {
+		string[] _Chara = CharName.name.Split(new char[1] {'_'});
+		CharracterName = _Chara[1];
+		PlayerPrefs.SetString("SelectedChar", CharracterName);
+		GA.API.Design.NewEvent("Torneo:Personajes:" + CharracterName);
+	}
+	
+	public static Animation LoadCharracter (Transform Moto) {
+		if(string.IsNullOrEmpty(CharracterName)) return null;
+		
+		GameObject newChara = Instantiate(Resources.Load("Charracters/" + CharracterName + "_Gameplay")) as GameObject;
+		
+		if(newChara == null) return null;
+		
+		Transform MasterPivot = Moto.FindChild("pivot_master");
+		Transform CharPivot = newChara.transform.FindChild("MasterPivot");
+		
+		GameObject ToHorizon = Instantiate(new GameObject("Charracter_" + CharracterName), CharPivot.position, CharPivot.rotation) as GameObject;
+		
+		newChara.transform.parent = ToHorizon.transform;
+		ToHorizon.transform.parent = Moto;
+		ToHorizon.transform.localPosition = MasterPivot.localPosition;
+		ToHorizon.transform.localScale /= 2;
+		ToHorizon.transform.localEulerAngles = new Vector3(270, 90, 0);
+		return newChara.animation;
+	}
+}

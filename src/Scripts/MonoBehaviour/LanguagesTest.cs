@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class LanguagesTest : MonoBehaviour
+{
+	// Use this for initialization
+	void Start () {
+        LocalizationManager.Init();
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class SyncronizeRotation : MonoBehaviour {
+	
+	public TorqueLook look;
+	// Use this for initialization
+	
+	void Start () {
+		
+		oRot = transform.localEulerAngles.z;
+		ws = GetComponent<WheelSincronize>();
+	}
+	
+	private float oRot;
+
+	private WheelSincronize ws;
+	void Update () {
+		
+		if(look.enabled) {
+			if(ws!=null) {
+				if(ws.CorrespondingCollider.isGrounded) {
+					ws.steerAngle = Mathf.Lerp(ws.steerAngle, look.angle, Time.deltaTime);
+				}
+			}
+			else {
+				Vector3 v = transform.localEulerAngles;
+				v.z = oRot + look.angle;
+				transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, v , Time.deltaTime * 5);
+			}
+		}
+		else {
+			if(ws!=null) {
+				ws.steerAngle = Car.axisHorizontal * 20f;
+			}
+			else {
+				Vector3 v = transform.localEulerAngles;
+				v.z = oRot + Car.axisHorizontal * 20;
+				transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, v , Time.deltaTime * 5);
+			}
+		}
+	}
+}
