@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class CameraBehaviour : MonoBehaviour 
 {
-	public enum Phase {SelectMoto,CustomMoto,CustomWheels,ConfirmWheels,BuyWheels,CustomChasis,ConfirmChasis,BuyChasis,CustomEscape,ConfirmEscape,BuyEscape,Sliding}
+	public enum Phase {SelectMoto,Default = SelectMoto,CustomMoto,CustomWheels,ConfirmWheels,BuyWheels,CustomChasis,ConfirmChasis,BuyChasis,CustomEscape,ConfirmEscape,BuyEscape,Sliding}
 	public static Phase State = Phase.SelectMoto;
 	
 	

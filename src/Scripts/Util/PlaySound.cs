@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public static class PlaySound
+{
+	static AudioSource source;
+
+	public static void Play(string name)
+	{
+		AudioClip clip = Resources.Load(name, typeof(AudioClip)) as AudioClip;
+		if (clip == null)
+			return;
+
+		if (source == null)
+		{
+			GameObject go = new GameObject("PlaySound");
+			Object.DontDestroyOnLoad(go);
+			source = go.AddComponent<AudioSource>();
+		}
+		source.PlayOneShot(clip, SoundEffectsStatic.Volume);
+	}
+}
