@@ -78,6 +78,7 @@ namespace UnityEngine
 				if (Live(mb)) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
 		}
 		internal static bool CanLoad(string name) { return builders.ContainsKey(name); }
+		internal static bool CanLoad(int index) { return index >= 0 && index < levels.Count; }
 		internal static void RequestLevel(string name) { levelToLoad = name; }
 		internal static Object LoadAsset(string path, Type type)
 		{

@@ -122,6 +122,7 @@ namespace UnityEngine
 		internal static void Reset() { loadedLevelName = ""; loadedLevel = -1; systemLanguage = SystemLanguage.English; lastURL = null; }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.CanLoad(levelName); }
+		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return Engine.CanLoad(levelIndex); }
 		public static void OpenURL(string url) { lastURL = url; }
 		public static void Quit() { }
 	}

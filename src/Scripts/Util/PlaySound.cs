@@ -13,6 +13,7 @@ public static class PlaySound
 		if (source == null)
 		{
 			GameObject go = new GameObject("PlaySound");
+			go.hideFlags = HideFlags.HideInHierarchy;
 			Object.DontDestroyOnLoad(go);
 			source = go.AddComponent<AudioSource>();
 		}
