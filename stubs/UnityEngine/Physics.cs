@@ -247,7 +247,7 @@ namespace UnityEngine
 	public class Physics
 	{
 		const int DefaultRaycastLayers = ~(1 << 2);
-		const float SideRate = 50f, Bias = 0.3f;
+		const float SideRate = 250f, Bias = 0.3f;
 		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
 		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
@@ -489,9 +489,10 @@ namespace UnityEngine
 				Vector3 fw = Quaternion.AngleAxis(w.steerAngle, up) * w.transform.forward;
 				fw = (fw - n * Vector3.Dot(fw, n)).normalized;
 				Vector3 sd = Vector3.Cross(n, fw);
-				float vs = Vector3.Dot(b.velocity, sd);
+				r -= n * Vector3.Dot(r, n);
+				float vs = Vector3.Dot(b.PointVelocity(r), sd);
 				float frac = 1f - Mathf.Exp(-Mathf.Max(0f, w.sidewaysFriction.stiffness) * SideRate * dt);
-				b.velocity -= sd * (vs * frac);
+				b.ApplyImpulse(sd * (-vs * frac / (invM + Vector3.Cross(r, sd).sqrMagnitude * b.InvInertia)), r);
 				float radius = Mathf.Max(w.radius, 1e-3f);
 				if (w.motorTorque != 0f) b.velocity += fw * (w.motorTorque / radius * dt * invM);
 				float vf = Vector3.Dot(b.velocity, fw);

@@ -22,7 +22,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			frameDelta = m_Time = m_FixedTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; inFixedStep = false;
-			realtimeSinceStartup = 0; timeSinceLevelLoad = 0; frameCount = 0;
+			timeSinceLevelLoad = 0;
 		}
 		internal static void BeginFrame(float dt)
 		{
