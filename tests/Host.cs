@@ -20,13 +20,17 @@ public static class Host
 		GA.API.Design.Clear();
 	}
 
-	// A race scene (example/RaceScene.cs) loaded as the level "Circuit43", run to the start of its first frame.
-	public static GameplayManager Race(int laps = 3)
+	// A race scene (example/RaceScene.cs) loaded as the level "Circuit43" with the extra objects a test's scene holds.
+	public static GameplayManager Race(int laps = 3, System.Action<GameplayManager> extra = null)
 	{
 		Fresh();
 		RaceScene.RegisterPrefabs();
 		GameplayManager gm = null;
-		Engine.RegisterLevel("Circuit43", () => gm = RaceScene.Build(laps));
+		Engine.RegisterLevel("Circuit43", () =>
+		{
+			gm = RaceScene.Build(laps);
+			if (extra != null) Engine.Build(() => extra(gm));
+		});
 		Engine.LoadLevel("Circuit43");
 		return gm;
 	}
