@@ -8,7 +8,7 @@ public class BasicButton : MonoBehaviour
 	private int clickFrame = -1;
 	private bool clicked;
 
-	// True during the frame the button is tapped (pressed and released over its collider); worked out once per frame.
+	// True during the frame the button is tapped (pressed and released over its collider, not dragged); worked out once per frame.
 	public bool click
 	{
 		get
@@ -18,7 +18,7 @@ public class BasicButton : MonoBehaviour
 				clickFrame = Time.frameCount;
 				Collider c = collider;
 				clicked = !block && enabled && gameObject.activeInHierarchy && c != null && Mouse.State == Mouse.States.Up
-					&& Mouse.GetTouch.currentColl == c && Mouse.GetTouch.endColl == c;
+					&& Mouse.GetTouch.currentColl == c && Mouse.GetTouch.endColl == c && Mouse.GetTouch.distPosMag < 20;
 			}
 			return clicked;
 		}

@@ -109,6 +109,7 @@ public class TournamentFrame : MonoBehaviour {
     void loadLevelFrame() {
         Frame.cantSelect = false;
         GA.API.Design.NewEvent("Torneo:Torneos:" + TournamentControl.lastTournament.name.Replace(" ", "") + ":" + levelToLoad);
+        GM.inTournament = true;
         LoadCircuit.levelName = levelToLoad;
         Application.LoadLevel("LoadCircuit");
     }

@@ -132,6 +132,7 @@ public class TournamentMode : MonoBehaviour {
 
         int totalCir = 0;
         int totalCircuits = 0;
+        NextUnlock = 1000;
 
         for (int m = 0; m < tournaments.Length; m++) {
             LocationText loc = LocalizationManager.GetText(tournaments[m].id);
