@@ -82,6 +82,10 @@ public class ConfigManager : MonoBehaviour
 	
 	void OnClickGameCenter()
 	{
+		if (Prime31.GameCenterBinding.isPlayerAuthenticated())
+			Prime31.GameCenterBinding.showAchievements();
+		else
+			Prime31.GameCenterBinding.authenticateLocalPlayer();
 	}
 	
 	void OnShow ()

@@ -5,6 +5,7 @@ public class MainMenu : MonoBehaviour
 	public BasicButton buttonApp;
 	public BasicButton buttonGP;
 	public BasicButton buttonBB;
+	public BasicButton buttonConfig, buttonCoins;
 
 	public BasicButton QuickRaceButton;
 
@@ -38,6 +39,8 @@ public class MainMenu : MonoBehaviour
 		buttonApp.onClick += AppStore;
 		buttonGP.onClick += GooglePlay;
 		buttonBB.onClick += BB;
+		buttonConfig.onClick += () => IM.ShowConfiguration();
+		buttonCoins.onClick += () => IM.ShowBuyPopUp();
 
 		HideImd();
 		InitAnim();
@@ -70,6 +73,7 @@ public class MainMenu : MonoBehaviour
 
 	void LoadRandomRace()
 	{
+		GM.inTournament = false;
 		LoadCircuit.levelName = "Circuit43";
 		Application.LoadLevel("LoadCircuit");
 	}

@@ -21,7 +21,7 @@ public class Money : MonoBehaviour {
 		PlayerPrefs.SetInt("Money", GameMoney < MAX_MONEY ? GameMoney : MAX_MONEY);
 	}
 	
-	public static void MoneyAchievement () {}
+	public static void MoneyAchievement () { GameCenterBinding.reportAchievement(BigBank, 100); }
 	
 	private static void LoadMoney () {		
 		GameMoney = PlayerPrefs.GetInt("Money", 200);
@@ -34,9 +34,17 @@ public class Money : MonoBehaviour {
 	
 	public static void PurchaseData ()
 	{
+		StoreKitManager.purchaseSuccessfulEvent -= PurchaseSuccessful;
+		StoreKitManager.purchaseSuccessfulEvent += PurchaseSuccessful;
+	}
+	
+	private static void PurchaseSuccessful (StoreKitTransaction transaction) {
+		AddMoney(transaction.productIdentifier);
 	}
 	
 	public static void BuyMoreCoins(int TypeBuy) {
+		PurchaseData();
+		StoreKitBinding.purchaseProduct(PKMoney + TypeBuy, 1);
 	}
 	
 	public static void AddMoney (string idCode) {
