@@ -46,6 +46,7 @@ public class BuyCharracter : MonoBehaviour
 
 	void OnEnable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent += Fail;
 		OptionsController.canInteractuate = false;
 		closedButton = false;
 
@@ -64,13 +65,14 @@ public class BuyCharracter : MonoBehaviour
 
 	void OnDisable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent -= Fail;
 		if(closedButton)
 			OptionsController.canInteractuate = true;
 	}
 
 	void Fail(string error)
 	{
-		IM.ShowPopUp(PopUpBasic.PredefMessage.BuySuccefull);
+		IM.ShowPopUp(PopUpBasic.PredefMessage.BuyFailed);
 	}
 
 	void CatchAllValues()

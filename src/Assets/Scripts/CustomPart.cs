@@ -291,6 +291,7 @@ public class CustomPart : MonoBehaviour
 	{
 		PresentItem = coll;
 		string[] Param = coll.name.Split('_');
+		CustomizedPart = Param[1];
 
 		string chr = back.mainTexture.name;
 		switch(chr[chr.Length - 1])

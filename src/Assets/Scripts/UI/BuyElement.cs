@@ -56,6 +56,7 @@ public class BuyElement : MonoBehaviour {
 
 	void OnEnable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent += Fail;
 		CatchAllValues();
 		OptionsController.canInteractuate = false;
 		closedButton = false;
@@ -83,6 +84,7 @@ public class BuyElement : MonoBehaviour {
 
 	void OnDisable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent -= Fail;
 		//MENSAJE DE RETORNO AL MODULO ANTERIOR.
 		if(closedButton)
 		{

@@ -25,6 +25,12 @@ public class BuyPopUpManager : MonoBehaviour {
 	void OnEnable()
 	{
 		Money.HeaderMoney(myMoneyText);
+		Prime31.StoreKitManager.purchaseFailedEvent += Fail;
+	}
+
+	void OnDisable()
+	{
+		Prime31.StoreKitManager.purchaseFailedEvent -= Fail;
 	}
 
 	void Fail(string error)

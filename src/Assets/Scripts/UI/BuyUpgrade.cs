@@ -100,6 +100,7 @@ public class BuyUpgrade : MonoBehaviour {
 
 	void OnEnable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent += Fail;
 		CatchAllValues();
 		OptionsController.canInteractuate = false;
 		closedButton = false;
@@ -127,6 +128,7 @@ public class BuyUpgrade : MonoBehaviour {
 	
 	void OnDisable()
 	{
+		Prime31.StoreKitManager.purchaseFailedEvent -= Fail;
 		//MENSAJE DE RETORNO AL MODULO ANTERIOR.
 		if(closedButton)
 		{
