@@ -10,6 +10,10 @@ public static class Host
 	{
 		Engine.Reset();
 		GM.Clean();
+		GM.SetWheelRotation = null;
+		GM.TouchWheel = null;
+		GM.SetCamera = null;
+		GM.CarBoxCollider = null;
 		GM.inTournament = false;
 		GM.currentCircuit = null;
 		GM.playerOverallPosition = -1;

@@ -49,6 +49,7 @@ public class TutorialGame : MonoBehaviour {
 	}
 
 	void RaceStarted () {
+		touch = GM.IsTouchingWheel;
 		if(!touch) ActivateTutorial(tutorialTouch);
 		GM.Start -= RaceStarted;
 	}
