@@ -332,6 +332,14 @@ public class Car : MonoBehaviour {
 		    AddPowerUpEffect(pug.Activate(this));	
 			break;
 			
+		//Turbo Itens
+		case "T":
+			turbos++;
+			if(GM.GotTurbo != null)
+			{
+				GM.GotTurbo(this, other.transform);
+			}
+			break;
 		
 		//Coins
 		case "C":
