@@ -33,9 +33,6 @@ public class PowerUpActive : MonoBehaviour
 
     public virtual void DestroyEffectIm()
     {
-        if (EndEffect != null)
-            EndEffect();
-        StopAllCoroutines();
-        Destroy(gameObject);
+        DestroyEffect();
     }
 }

@@ -16,7 +16,7 @@ public class AnchorPUUser : PowerUpUser
         RaycastHit hit;
         Vector3 h = transform.position;
         Quaternion rot = transform.rotation;
-        if (Physics.Raycast(transform.position + Vector3.up * 5, Vector3.down, out hit, 10, 9))
+        if (Physics.Raycast(transform.position + Vector3.up * 5, Vector3.down, out hit, 10, 1 << 9))
         {
             h = hit.point;
             rot = Quaternion.FromToRotation(Vector3.up, hit.normal);
