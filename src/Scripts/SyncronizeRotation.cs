@@ -24,7 +24,7 @@ public class SyncronizeRotation : MonoBehaviour {
 			}
 			else {
 				Vector3 v = transform.localEulerAngles;
-				v.z = oRot + look.angle;
+				v.z += Mathf.DeltaAngle(v.z, oRot + look.angle);
 				transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, v , Time.deltaTime * 5);
 			}
 		}
@@ -34,7 +34,7 @@ public class SyncronizeRotation : MonoBehaviour {
 			}
 			else {
 				Vector3 v = transform.localEulerAngles;
-				v.z = oRot + Car.axisHorizontal * 20;
+				v.z += Mathf.DeltaAngle(v.z, oRot + Car.axisHorizontal * 20);
 				transform.localEulerAngles = Vector3.Lerp(transform.localEulerAngles, v , Time.deltaTime * 5);
 			}
 		}

@@ -377,6 +377,7 @@ namespace UnityEngine
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CopyTree(src, null, map, pairs);
+			root.name = src.name + "(Clone)";
 			foreach (KeyValuePair<Component, Component> p in pairs) CopyFields(p.Key, p.Value, map);
 			if (position.HasValue) root.transform.position = position.Value;
 			else root.transform.position = src.transform.position;

@@ -138,6 +138,11 @@ public class GameplayManager : MonoBehaviour
 		GM.effectWood = effectWood;
 		GM.effectWater = effectWater;
 		GM.effectCoin = effectCoin;
+		GM.groundClipMetal = groundClipMetal;
+		GM.groundClipAsphalt = groundClipAsphalt;
+		GM.groundClipDirt = groundClipDirt;
+		GM.groundClipWood = groundClipWood;
+		GM.groundClipWater = groundClipWater;
 	}
 
 	void OnDestroy()

@@ -7,6 +7,10 @@ public class CamActivation : MonoBehaviour {
 		GM.SetCamera += SetCamera;
 	}
 
+	void OnDestroy () {
+		GM.SetCamera -= SetCamera;
+	}
+
 	void SetCamera (int camIndex)
 	{
 		gameObject.SetActive(camIndex==0);

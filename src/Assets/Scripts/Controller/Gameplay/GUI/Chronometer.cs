@@ -23,7 +23,7 @@ public class Chronometer : MonoBehaviour
         int min = (int)(t / 60);
         int seg = (int)(t % 60);
         float mm = (t - (int)t);
-        text.text = min.ToString("00") + ":" + seg.ToString("00") + ":" + (mm * 10).ToString("0");
+        text.text = min.ToString("00") + ":" + seg.ToString("00") + ":" + ((int)(mm * 10)).ToString("0");
     }
 
     void Endrace()
