@@ -14,6 +14,9 @@ public static class Host
 		GM.TouchWheel = null;
 		GM.SetCamera = null;
 		GM.CarBoxCollider = null;
+		GM.lastTouchSide = false;
+		Car.axisHorizontal = 0;
+		Random.seed = 2;
 		GM.inTournament = false;
 		GM.currentCircuit = null;
 		GM.playerOverallPosition = -1;
@@ -21,6 +24,7 @@ public static class Host
 		TournamentControl.lastTournament = null;
 		RaceCharracterSelection.CharracterName = null;
 		SoundEffectsStatic.Volume = 1;
+		LocalizationManager.Init();
 		GA.API.Design.Clear();
 	}
 

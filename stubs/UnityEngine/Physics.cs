@@ -420,7 +420,7 @@ namespace UnityEngine
 				if (o < 0f) return false;
 				if (o < depth * (k < 6 ? 1f : 0.95f)) { depth = o; n = dist > 0f ? -l : l; }
 			}
-			point = ClosestOnBox(b, a.c);
+			point = (ClosestOnBox(b, a.c) + ClosestOnBox(a, b.c)) * 0.5f;
 			return true;
 		}
 
