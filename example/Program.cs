@@ -13,7 +13,7 @@ public static class Program
 
 		GM.CountDown += n => Console.WriteLine("Countdown: " + n);
 		GM.Start += () => Console.WriteLine("Go!");
-		GM.NewLap += () => Console.WriteLine("Lap " + (GM.mainCar.lap + 1) + "/" + GM.laps + " at " + Chrono(GM.runningTime));
+		GM.NewLap += () => { if (GM.mainCar.lap < GM.laps) Console.WriteLine("Lap " + (GM.mainCar.lap + 1) + "/" + GM.laps + " at " + Chrono(GM.runningTime)); };
 		bool ended = false;
 		GM.EndRace += () => ended = true;
 
@@ -24,7 +24,9 @@ public static class Program
 		}
 
 		Console.WriteLine(ended ? "Race over in " + Chrono(GM.runningTime) : "The race did not end");
-		foreach (Car car in GM.cars)
+		Car[] cars = (Car[])GM.cars.Clone();
+		Array.Sort(cars, (a, b) => a.properties.lastRacePos.CompareTo(b.properties.lastRacePos));
+		foreach (Car car in cars)
 			Console.WriteLine((car.properties.lastRacePos + 1) + ". " + car.properties.character + (car == GM.mainCar ? " (you)" : ""));
 	}
 
