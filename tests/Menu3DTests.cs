@@ -13,7 +13,9 @@ public class Menu3DTests : IDisposable
 	InterfaceButtons ib;
 	CameraBehaviour cb;
 	ConfirmItem confirm;
-	Transform moto, custom, charModule, circModule;
+	SelectCharracter chars;
+	MultiplayerConnection multi;
+	Transform moto, custom, charModule, circModule, levels, items;
 
 	public Menu3DTests()
 	{
@@ -31,6 +33,9 @@ public class Menu3DTests : IDisposable
 		CameraNavigation.StartFromTournament = false;
 		CameraBehaviour.State = P.SelectMoto;
 		ConfirmItem.MyType = ConfirmItem.NextType.None;
+		SelectCharracter.MyCharracter = null;
+		SelectLevelScript.LevelName = null;
+		TournamentMode.AllStars = -1;
 		CustomPart.CustomizedPart = null;
 		CustomPart.PresentItem = null;
 		OptionsController.canInteractuate = true;
@@ -83,6 +88,7 @@ public class Menu3DTests : IDisposable
 		nav.MyMoney = Go("Money", gui, 4, -996).AddComponent<TextMesh>();
 		GameObject home = Go("MainMenu", gui, 0, -1000);
 		home.AddComponent<Swipe>();
+		home.GetComponent<TournamentMode>().tournaments = new TournamentMode.TournamentDesc[0];
 		nav.MainMenu = home.transform;
 		Collider store = Btn("Store", home.transform, -2, 0), mult = Btn("Mult", home.transform, 0, 0), race = Btn("Race", home.transform, 2, 0);
 
@@ -101,13 +107,13 @@ public class Menu3DTests : IDisposable
 		Transform cur = Go("CurrentCustomInterface", custom).transform;
 		Transform points = Go("CustomPoints", custom).transform;
 		Collider select = Btn("Select", Go("pvt_Select", cur).transform, 3, -3), customize = Btn("Customize", Go("pvt_Customize", cur).transform, 3, -2);
-		Collider upSpeed = Btn("UpSpeed", cur, -4, -4);
 		foreach (string p in new[] { "customWheels", "customChasis", "customEscape" }) Btn(p, points, -3 + points.childCount * 1.5f, -2).enabled = false;
 
 		cb = c3.AddComponent<CameraBehaviour>();
 		RotateCameraVehicle rot = c3.AddComponent<RotateCameraVehicle>();
 		rot.enabled = false;
-		rot.target = rot.Element = moto;
+		rot.target = moto;
+		rot.Element = RaceScene.Child("Element", moto, new Vector3(0, 1, -3)).transform;
 		rot.RayCamera = cam2D;
 		cb.NavCam = nav;
 		cb.Target = motos;
@@ -135,13 +141,44 @@ public class Menu3DTests : IDisposable
 		Collider charSelect = Btn("CharSelect", charModule, 3, -3);
 		nav.Charracters = Go("Charracters", null, 60, 0, false);
 		RaceScene.Child("chr_Jake", nav.Charracters.transform, Vector3.zero);
+		RaceScene.Child("Price-3000", RaceScene.Child("chr_Marco", nav.Charracters.transform, Vector3.zero).transform, Vector3.zero);
+		chars = nav.Charracters.AddComponent<SelectCharracter>();
+		chars.CameraNav = nav; chars.RayCamera = cam2D; chars.ModulePosition = nav.Points[3]; chars.DivisorSpace = 2;
+		chars.CharIcon = Go("CharIcon", charModule).renderer;
+		chars.RendererCharacters = new Texture2D[2];
+		chars.ArrowLeft = Go("CharLeft", charModule, -5, -1000); chars.ArrowRight = Go("CharRight", charModule, 5, -1000);
+		chars.BuyButton = Btn("btnBuy", charModule, 0, -3).gameObject;
+		chars.BuyPopUp = Go("BuyCharPopUp", gui, 0, -1000, false);
+		chars.CharracterName = Go("CharName", charModule).AddComponent<TextMesh>();
+		chars.CharracterPrice = Go("CharPrice", charModule).AddComponent<TextMesh>();
+		chars.LockSpell = Go("Lock", charModule);
 		circModule = Go("CircuitModule", gui, 0, -1000, false).transform;
 		Collider circSelect = Btn("CircSelect", circModule, 3, -3);
+		levels = Btn("Levels", circModule, -3, 1).transform;
+		for (int i = 1; i <= 5; i++) RaceScene.Child("LevelName", Go("Lvl-Circuit" + i, levels, -3, -999).transform, Vector3.zero).AddComponent<TextMesh>();
+		SelectLevelScript sl = levels.gameObject.AddComponent<SelectLevelScript>();
+		sl.DivisorLine = 0.2f; sl.SlideCam = cam2D; sl.SlideSound = levels.gameObject.AddComponent<AudioSource>();
+
+		// The store's items with their buy and cancel buttons; the multiplayer steps.
 		GameObject storeModule = Go("StoreModule", gui, 0, -1000, false);
-		Go("Items", storeModule.transform);
+		items = Go("Items", storeModule.transform, 0, -1000).transform;
+		Swipe sw = items.gameObject.AddComponent<Swipe>();
+		sw.direction = Vector3.right * 3;
+		items.GetComponent<TournamentMode>().tournaments = new TournamentMode.TournamentDesc[0];
+		for (int i = 0; i < 2; i++)
+		{
+			Transform it = Btn("Item" + i, items, 0, 1).transform;
+			Btn("btnBuy", it, -1, -1); Btn("btnCancel", it, 1, -1);
+		}
+		ItemStore st = storeModule.AddComponent<ItemStore>();
+		st.MySwipe = sw; st.MySwipeControl = sw.GetComponent<SwipeControl>();
 		GameObject multModule = Go("MultiplayerModule", gui, 0, -1000, false);
-		multModule.AddComponent<MultiplayerConnection>();
-		Go("TypeConnection", multModule.transform);
+		multi = multModule.AddComponent<MultiplayerConnection>();
+		multi.IfaceCam = cam2D;
+		Transform tc = Go("TypeConnection", multModule.transform).transform, tg = Go("TypeGame", multModule.transform, 0, 0, false).transform;
+		multi.btnWiFi = Btn("WiFi", tc, -1, 0); multi.btnBluetooth = Btn("Bluetooth", tc, 1, 0);
+		multi.btnJoinGame = Btn("Join", tg, -1, 0); multi.btnCreateGame = Btn("Create", tg, 1, 0);
+		Go("Slot", Go("JoinCharracters", multModule.transform, 0, 0, false).transform);
 
 		ic = g.AddComponent<InterfaceController>();
 		ic.CameraControl = nav;
@@ -174,7 +211,7 @@ public class Menu3DTests : IDisposable
 		ib.ButtonSound = ib.gameObject.AddComponent<AudioSource>();
 		ib.ReturnButton = ic.ReturnButton.collider;
 		ib.StoreButton = store; ib.MultButton = mult; ib.RaceButton = race;
-		ib.UpgradeSpeed = ib.UpgradeAcc = ib.UpgradeTurbo = upSpeed;
+		ib.UpgradeSpeed = ib.UpgradeAcc = Btn("UpSpeed", cur, -4, -4); ib.UpgradeTurbo = Btn("UpTurbo", cur, -2, -4);
 		ib.CustomizeSelect = select; ib.CustomizeVehicle = customize;
 		ib.CharracterSelect = charSelect; ib.CircuitSelect = circSelect;
 		ib.ConfirmPopUp = confirmPop;
@@ -183,7 +220,11 @@ public class Menu3DTests : IDisposable
 		cb.InterfaceControl = ic;
 		cb.ButtonsBehaviour = ib;
 
-		SlideVehicle sv = Go("SlideVehicle", null).AddComponent<SlideVehicle>();
+		// SlideVehicle raycasts through its own camera: a second interface camera.
+		GameObject svCam = new GameObject("SlideVehicle");
+		svCam.transform.position = g.transform.position;
+		svCam.AddComponent<Camera>().orthographic = true;
+		SlideVehicle sv = svCam.AddComponent<SlideVehicle>();
 		sv.MyCamera = cb; sv.MyControl = nav; sv.btnSelect = select; sv.btnReturn = ib.ReturnButton; sv.CustomPoints = points;
 		ib.CustomPropieties = sv;
 
@@ -210,28 +251,72 @@ public class Menu3DTests : IDisposable
 		Assert.True(custom.gameObject.activeSelf);
 	}
 
+	// A finger pressed at one screen point, dragged to another and lifted.
+	static readonly Vector3 Left = new Vector3(300, 600), Right = new Vector3(700, 600);
+	static void Drag(Vector3 from, Vector3 to, int held = 2)
+	{
+		Input.SetMouse(from, true);
+		Engine.Frame();
+		Input.SetMouse(to, true);
+		for (int i = 0; i < held; i++) Engine.Frame();
+		Input.SetMouse(to, false);
+		Engine.Frame();
+	}
+
+	void Rider(string name, bool locked)
+	{
+		Assert.Equal(name, chars.CharracterName.text);
+		Assert.True(chars.BuyButton.activeSelf == locked && chars.LockSpell.activeSelf == locked);
+	}
+
 	[Fact]
 	public void HomeToCircuitLoadThroughTaps()
 	{
 		Assert.Equal(nav.Points[0].position, nav.transform.position);
 		ToCustom();
 		Assert.Equal("SELECT\nVEHICLE", Header);
+		Host.Tap(ib.UpgradeTurbo);
+		Assert.True(ib.BuyUpgradePopUp.activeSelf);
+		Assert.Equal(BuyUpgrade.TypeUpgrade.Turbo, BuyUpgrade.Upgrade);
+		ib.BuyUpgradePopUp.SetActive(false);
 		Host.Tap(ib.CustomizeSelect);
 		Engine.Run(3.2f);
 		Assert.Equal(CameraNavigation.Module.Char, nav.CameraPoint);
 		Assert.True(charModule.gameObject.activeSelf);
 		Assert.Equal("SELECT\nCHARACTER", Header);
-		SelectCharracter.MyCharracter = nav.Charracters.transform.GetChild(0).gameObject;
+		Rider("Jake", false);
+		Assert.False(chars.ArrowLeft.renderer.enabled);
+
+		// Swiped left: the next rider, locked (select does nothing, buy opens the pop-up); right: back.
+		Drag(Right, Left);
+		Rider("Marco", true);
+		Assert.Equal("3000", chars.CharracterPrice.text);
+		Assert.True(chars.ArrowLeft.renderer.enabled && !chars.ArrowRight.renderer.enabled);
+		Engine.Run(0.6f);
+		Host.Tap(ib.CharracterSelect);
+		Host.Tap(chars.BuyButton.transform);
+		Assert.True(chars.BuyPopUp.activeSelf);
+		Assert.Equal(CameraNavigation.Module.Char, nav.CameraPoint);
+		chars.BuyPopUp.SetActive(false);
+		Drag(Left, Right);
+		Rider("Jake", false);
 		Host.Tap(ib.CharracterSelect);
 		Assert.Equal("Jake", RaceCharracterSelection.CharracterName);
-		Engine.Run(3.2f);
+		Engine.Run(3.5f);
 		Assert.Equal(CameraNavigation.Module.Circ, nav.CameraPoint);
-		Assert.True(circModule.gameObject.activeSelf);
-		SelectLevelScript.LevelName = "Circuit7";
+		Assert.Equal("SELECT\nCIRCUIT", Header);
+
+		// The middle circuit is chosen; a swipe up brings the next one there.
+		Assert.Equal("Circuit4", SelectLevelScript.LevelName);
+		Vector3 p = Host.ScreenPoint(levels.collider);
+		Drag(p, p + Vector3.up * 100);
+		Engine.Run(0.4f);
+		Assert.Equal("Circuit5", SelectLevelScript.LevelName);
 		Host.Tap(ib.CircuitSelect);
-		Assert.Equal("Circuit7", LoadCircuit.levelName);
+		Assert.Equal("Circuit5", LoadCircuit.levelName);
 		Engine.Run(2.1f);
 		Assert.Equal("LoadCircuit", Application.loadedLevelName);
+		Assert.Equal(0, Engine.errors);
 	}
 
 	// The carousel's pick (CustomPart, the garage's tests) stood in for by equipping the part as it does.
@@ -263,7 +348,23 @@ public class Menu3DTests : IDisposable
 		Engine.Run(0.3f);
 		Assert.Equal(P.CustomWheels, CameraBehaviour.State);
 		Assert.True(cb.Wheels.GetComponent<CustomPart>().enabled);
+		Assert.Equal(CustomPart.TypeOf.Wheels, CustomPart.PartType);
 		Assert.Equal("WHL-001_FR", WheelTag);
+
+		// One finger orbits the camera around the bike; two moving apart zoom out, up to 4.
+		Engine.Run(0.5f);
+		float y = nav.transform.eulerAngles.y;
+		Input.SetTouches(Finger(Left, 10));
+		Engine.Run(0.2f);
+		Input.SetTouches();
+		Engine.Run(0.2f);
+		Assert.InRange(Mathf.DeltaAngle(y, nav.transform.eulerAngles.y), 60, 80);
+		Assert.InRange(Orbit, 3f, 3.4f);
+		Input.SetTouches(Finger(Left, -20), Finger(Right, 20));
+		Engine.Run(0.2f);
+		Input.SetTouches();
+		Engine.Run(0.2f);
+		Assert.InRange(Orbit, 3.9f, 4.2f);
 
 		// Cancel puts the old wheels back, then the chasis carousel asked for opens.
 		Pick("WHL-002");
@@ -275,22 +376,122 @@ public class Menu3DTests : IDisposable
 		Assert.Equal(P.CustomChasis, CameraBehaviour.State);
 		Assert.False(ib.ConfirmPopUp.activeSelf);
 
-		// An owned chasis is equipped and saved.
+		// An owned chasis, confirmed from return, is saved; customizing ends, the camera goes back, the bikes show.
 		Pick("CHS-002");
-		Host.Tap(Point("customEscape"));
+		Host.Tap(ib.ReturnButton);
 		Assert.Equal(P.ConfirmChasis, CameraBehaviour.State);
 		Answer(confirm.Acept);
 		Assert.Equal("CHS-002", CustomizeVehicle.MyChasis);
 		Assert.Equal("CHS-002", PlayerPrefs.GetString("MyChasis"));
-		Assert.Equal(P.CustomEscape, CameraBehaviour.State);
+		Engine.Run(1f);
+		Assert.Equal(P.SelectMoto, CameraBehaviour.State);
+		Assert.Equal(nav.Points[2].position, nav.transform.position);
+		Assert.True(cb.Target.GetChild(1).gameObject.activeSelf);
 
-		// A locked escape, confirmed from the return button, opens the buy pop-up.
+		// Swipes move between the bikes, not past the last; arrows point to the others.
+		Drag(Right, Left);
+		Engine.Run(0.6f);
+		Drag(Right, Left);
+		Assert.Equal(cb.Target.GetChild(1), CameraBehaviour.Vehicle);
+		Assert.Equal(-3, cb.Target.position.z, 3);
+		Assert.True(cb.ArrowLeft.renderer.enabled && !cb.ArrowRight.renderer.enabled);
+		Engine.Run(0.6f);
+		Drag(Left, Right);
+		Engine.Run(0.6f);
+		Assert.Equal(cb.Target.GetChild(0), CameraBehaviour.Vehicle);
+		Assert.True(!cb.ArrowLeft.renderer.enabled && cb.ArrowRight.renderer.enabled);
+
+		// A locked escape, confirmed on the way to the wheels, opens the buy pop-up.
+		Host.Tap(ib.CustomizeVehicle);
+		Engine.Run(0.3f);
+		Host.Tap(Point("customEscape"));
+		Engine.Run(0.3f);
+		Assert.Equal(CustomPart.TypeOf.Escape, CustomPart.PartType);
 		Pick("ESC-009");
-		Host.Tap(ib.ReturnButton);
+		Host.Tap(Point("customWheels"));
 		Assert.Equal(P.ConfirmEscape, CameraBehaviour.State);
 		Answer(confirm.Acept);
 		Assert.Equal(P.BuyEscape, CameraBehaviour.State);
 		Assert.True(ib.BuyPopUp.activeSelf);
 		Assert.Equal(BuyElement.BuyPart.ESC, ib.BuyPopUp.GetComponent<BuyElement>().ThisPart);
+		Assert.Equal(0, Engine.errors);
+	}
+
+	static Touch Finger(Vector3 at, float dx) { return new Touch { position = at, deltaPosition = Vector2.right * dx, phase = TouchPhase.Moved }; }
+	float Orbit { get { return Vector3.Distance(nav.transform.position, moto.position); } }
+
+	[Fact]
+	public void StoreAndMultiplayerFromHome()
+	{
+		Engine.Run(4f);
+		Host.Tap(ib.StoreButton);
+		Engine.Run(3.2f);
+		Assert.Equal(nav.Points[5].position, nav.transform.position);
+		Assert.Equal("STORE", Header);
+		Assert.Same(cam2D, Camera.main);
+
+		// A tap on the item shows its buy buttons and holds the swipe; cancel frees it.
+		Swipe sw = items.GetComponent<Swipe>();
+		Host.Tap(items.GetChild(0));
+		Assert.False(sw.enabled || sw.swipeCtrl.enabled);
+		Host.Tap(items.GetChild(0).FindChild("btnCancel"));
+		Assert.True(sw.enabled && sw.swipeCtrl.enabled);
+		Host.Tap(ib.ReturnButton);
+		Engine.Run(3.2f);
+		Assert.Equal(CameraNavigation.Module.Home, nav.CameraPoint);
+		Assert.Same(nav.camera, Camera.main);
+		Assert.False(items.parent.gameObject.activeSelf);
+		Assert.True(nav.MainMenu.gameObject.activeSelf);
+
+		// Multiplayer: connection type, game type, joining.
+		Host.Tap(ib.MultButton);
+		Engine.Run(3.2f);
+		Assert.Equal("MULTIPLAYER", Header);
+		Host.Tap(multi.btnWiFi);
+		Engine.Run(0.3f);
+		Assert.False(multi.btnWiFi.gameObject.activeInHierarchy);
+		Host.Tap(multi.btnJoinGame);
+		Engine.Run(0.3f);
+		Assert.False(multi.btnJoinGame.gameObject.activeInHierarchy);
+		Assert.True(multi.transform.FindChild("JoinCharracters").gameObject.activeSelf);
+		Host.Tap(ib.ReturnButton);
+		Assert.Equal(CameraNavigation.Module.Home, nav.CameraPoint);
+		Assert.Equal(0, Engine.errors);
+	}
+
+	[Fact]
+	public void ZoomSwipeLaysItemsWithFadeAndZoom()
+	{
+		SwipeZoomHorizontal zoom = null;
+		Engine.Build(() =>
+		{
+			GameObject z = new GameObject("Zoom");
+			zoom = z.AddComponent<SwipeZoomHorizontal>();
+			zoom.fatherObj = Go("Father", z.transform).transform;
+			for (int i = 0; i < 3; i++) Go("Z" + i, zoom.fatherObj);
+			BoxCollider area = Go("ZoomArea", z.transform).AddComponent<BoxCollider>();
+			area.transform.position = Vector3.forward * 5;
+			area.size = new Vector3(10, 10, 0.1f);
+			z.GetComponent<SwipeControl>().mouseColl = area;
+			zoom.dist = 4;
+		});
+		// Reset as its filler calls it: 2 apart, fading past 2, biggest in the middle.
+		zoom.Reset();
+		Engine.Frame();
+		Lay(zoom.fatherObj, 0, 1, 0.45f, 2, 1, 0.3f, 4, 0, 0.15f);
+		Drag(new Vector3(600, 500), new Vector3(408, 500), 6);
+		Engine.Run(1f);
+		Lay(zoom.fatherObj, -2, 1, 0.3f, 0, 1, 0.45f, 2, 1, 0.3f);
+	}
+
+	static void Lay(Transform father, params float[] v)
+	{
+		for (int i = 0; i < father.childCount; i++)
+		{
+			Transform t = father.GetChild(i);
+			Assert.Equal(v[3 * i], t.localPosition.x, 1);
+			Assert.Equal(v[3 * i + 1], t.renderer.material.color.a, 1);
+			Assert.Equal(v[3 * i + 2], t.localScale.x, 2);
+		}
 	}
 }

@@ -299,6 +299,7 @@ public class CameraBehaviour : MonoBehaviour
 	public IEnumerator CustomWheels()
 	{
 		State = Phase.CustomWheels;
+		CustomPart.PartType = CustomPart.TypeOf.Wheels;
 		
 		CustomizeVehicle.CatchOldWheels(Vehicle.GetChild(0));
 		
@@ -314,6 +315,7 @@ public class CameraBehaviour : MonoBehaviour
 	public IEnumerator CustomChasis()
 	{
 		State = Phase.CustomChasis;
+		CustomPart.PartType = CustomPart.TypeOf.Chasis;
 		
 		CustomizeVehicle.CatchOldChasis(Vehicle.GetChild(0));
 		
@@ -329,6 +331,7 @@ public class CameraBehaviour : MonoBehaviour
 	public IEnumerator CustomEscape()
 	{
 		State = Phase.CustomEscape;
+		CustomPart.PartType = CustomPart.TypeOf.Escape;
 		
 		CustomizeVehicle.CatchOldEscape(Vehicle.GetChild(0));
 		
