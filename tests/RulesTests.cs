@@ -65,6 +65,15 @@ public class RulesTests
 		Assert.Contains(new Vector3(12, 0, 8), sc.path);
 		Assert.Equal(new Vector3(0, 0, 20), sc.path[sc.path.Length - 1]);
 		Assert.Equal(new Vector3(0, 0, 20), sc.backPath[sc.backIndex]);
+
+		// A car that takes the shortcut has its checkpoints counted up to where it rejoins.
+		Car car = new GameObject("Car").AddComponent<Car>();
+		car.nextCheckPoints = new List<Collider> { sc.start };
+		foreach (Collider cp in new[] { sc.start, sc.checkPoints[0], sc.finish })
+		{
+			GM.carInCheckpoint(car, cp);
+			Assert.Same(cp, car.lastCollider);
+		}
 	}
 
 	static BasicButton Button()
