@@ -160,6 +160,32 @@ public class EffectsTests
 		Assert.Equal(0, Engine.errors);
 	}
 
+	// A tire track builds its strip point by point and goes once released for 5 s and unseen.
+	[Fact]
+	public void ATireTrackBuildsItsStripAndGoesOnceReleasedAndUnseen()
+	{
+		Host.Fresh();
+		TireTrack track = null;
+		Engine.Build(() =>
+		{
+			GameObject go = new GameObject("Track");
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<Renderer>();
+			track = go.AddComponent<TireTrack>();
+		});
+		for (int i = 0; i < 3; i++) track.AddPoint(Vector3.forward * i, Vector3.up, Vector3.forward, 0.5f);
+		Mesh mesh = track.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(6, mesh.vertices.Length);
+		Assert.Equal(12, mesh.triangles.Length);
+		Assert.Equal(new Vector3(-0.5f, 0, 2), mesh.vertices[4]);
+		track.Release();
+		Engine.Run(5.5f);
+		Assert.False(track == null);
+		track.renderer.enabled = false;
+		Engine.Frame();
+		Assert.True(track == null);
+	}
+
 	[Fact]
 	public void EngineSoundFollowsPosAndTheArrowKeysBendThePitch()
 	{
