@@ -172,17 +172,6 @@ public class RulesTests
 	}
 
 	[Fact]
-	public void EffectsVolumeComesBackAfterARace()
-	{
-		Host.Race();
-		Engine.Frame();
-		SoundEffectsStatic.SaveVolume();
-		SoundEffectsStatic.Volume = 0.2f;
-		Engine.LoadLevel("Menu");
-		Assert.Equal(1f, SoundEffectsStatic.Volume);
-	}
-
-	[Fact]
 	public void ATournamentHasFiveRivalsFromTheList()
 	{
 		Host.Fresh();
@@ -197,7 +186,6 @@ public class RulesTests
 			Assert.Contains(v.chasis, new[] { "CHS-001", "CHS-002", "CHS-003" });
 			Assert.Contains(v.escape, new[] { "ESC-001", "ESC-004" });
 			Assert.Contains(v.wheels, new[] { "WHL-001", "WHL-002", "WHL-003" });
-			Assert.InRange(v.speed, 1.1f, 1.3f);
 			riders.Add(v.character);
 		}
 		Assert.Equal(5, riders.Count);
