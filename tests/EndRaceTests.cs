@@ -223,6 +223,7 @@ public class EndRaceTests
 		Assert.Equal(Money.GameMoney.ToString(), gui.coinsStart.text);
 		Assert.Equal(0f, SoundEffectsStatic.Volume);
 		Assert.True(GA.API.Design.Events.Exists(e => e.Name == "Torneo:Torneos:NULL:Circuit43:Pos" && e.Value == place + 1));
+		Assert.True(GA.API.Design.Events.Exists(e => e.Name == "Torneo:Torneos:NULL:Circuit43:Monedas" && e.HasValue));
 		Assert.Equal(-3f, gui.buttonAgain.transform.localPosition.y, 2);
 		Assert.True(gui.trailer.activeSelf);
 		Host.Tap(gui.buttonAgain);

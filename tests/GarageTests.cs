@@ -309,6 +309,7 @@ public class GarageTests : IDisposable
 		Assert.Equal("CHS-003", Chasis(moto));
 		Assert.Equal("CHS-003", PlayerPrefs.GetString("MyChasis"));
 		Assert.Equal(new[] { M.Congratulations }, popUps);
+		Assert.True(Sent("Torneo:Customizar:Chasis:Model2", "Torneo:Customizar:Chasis:Model3:AbrioCompra", "Torneo:Customizar:Chasis:Model3:Compro"));
 
 		// Another scene's bike is built from what was saved, with its rider.
 		Transform bike = null;
@@ -355,6 +356,7 @@ public class GarageTests : IDisposable
 		Assert.Equal("400", Text(upgrade.UpgradeSpeed, "Price"));
 		Assert.False(upgrade.gameObject.activeSelf);
 		Assert.Equal(new[] { M.Congratulations }, popUps);
+		Assert.Contains(GA.API.Design.Events, e => e.Name == "Torneo:Stats:Velocidad:Compro" && e.Value == 4);
 		VehicleManager.CreateNewTourment();
 		Assert.Equal(1 + BuyUpgrade.speedAdd * 3, GM.mainPlayerProperties.speed, 5);
 		Assert.Equal(0, Engine.errors);
@@ -396,6 +398,7 @@ public class GarageTests : IDisposable
 		Assert.Equal(1, PlayerPrefs.GetInt("Jake"));
 		Assert.False(Shown(Rider("Jake"), "PriceBoxChar") || buyChar.gameObject.activeSelf);
 		Assert.Equal("Jake", PlayerPrefs.GetString("SelectedChar"));
+		Assert.True(Sent("Torneo:Personajes:Kevin", "Torneo:Personajes:Kevin:AbrioCompra", "Torneo:Personajes:Jake:Compro"));
 
 		Engine.RegisterLevel("Circuit43", () => RaceScene.Build());
 		Engine.LoadLevel("Circuit43");
@@ -428,6 +431,7 @@ public class GarageTests : IDisposable
 		Assert.Equal(new[] { M.NoMoney, M.NoMoney, M.NoMoney }, popUps);
 		Assert.True(PlayerPrefs.GetInt("CHS-003") == 0 && PlayerPrefs.GetInt("Speed", 1) == 1 && PlayerPrefs.GetInt("Jake") == 0);
 		Assert.Equal(50, PlayerPrefs.GetInt("Money"));
+		Assert.True(Sent("Torneo:Customizar:Chasis:Model3:Cerrar", "Torneo:Stats:Velocidad:Cerrar"));
 		Assert.Equal(0, Engine.errors);
 	}
 

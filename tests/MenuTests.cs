@@ -176,7 +176,9 @@ public class MenuTests : IDisposable
 		Assert.Equal(new[] { first }, Object.FindObjectsOfType<TournamentController>());
 
 		LoadCircuit.levelName = "Circuit7";
+		GM.EndRace = () => { };
 		Engine.LoadLevel("LoadCircuit");
+		Assert.Null(GM.EndRace);
 		Engine.Run(0.25f);
 		Assert.True(button.activeSelf);
 		List<string> texts = new List<string> { text.text };
@@ -198,8 +200,10 @@ public class MenuTests : IDisposable
 	{
 		Engine.RegisterLevel("Logos", () => Add<LogosManager>("Logos").logoCN = Go("LogoCN"));
 		Engine.RegisterLevel("StartGameScene", () => { });
+		Application.systemLanguage = SystemLanguage.Spanish;
 		Engine.LoadLevel("Logos");
 		Engine.Run(0.2f);
+		Assert.Equal(SystemLanguage.Spanish, LocalizationManager.UseLanguage);
 		foreach (float held in new[] { 0f, 0.6f, 0.2f })
 		{
 			Assert.Equal("Logos", Application.loadedLevelName);
@@ -353,6 +357,9 @@ public class MenuTests : IDisposable
 		Assert.True(m.config.gameObject.activeSelf);
 		Assert.True(m.buy.gameObject.activeSelf);
 		Assert.Equal("0000300", m.buy.myMoneyText.text);
+		Host.Tap(m.buy.buttonPK01);
+		Assert.Equal("Sorry, your purchase\nfailed!", m.popUp.popupMessage.text);
+		Assert.Equal(300, PlayerPrefs.GetInt("Money"));
 		Host.Tap(m.buy.buttonClose);
 		Engine.Run(0.3f);
 		Assert.False(m.buy.gameObject.activeSelf);

@@ -184,6 +184,7 @@ public class TournamentTests
 		Engine.Run(0.5f);
 		Assert.Equal("LoadCircuit", Application.loadedLevelName);
 		Assert.Equal("Circuit43", LoadCircuit.levelName);
+		Assert.Equal(new[] { "Torneo:Torneos:DesertCup", "Torneo:Torneos:DesertCup:Circuit43" }, GA.API.Design.Events.ConvertAll(e => e.Name).ToArray());
 		Assert.Equal(0, Engine.errors);
 	}
 
