@@ -99,6 +99,14 @@ public static class RaceScene
 			wheel.AddComponent<Renderer>();
 			wheel.AddComponent<WheelRound>().guiCam = guiCam;
 
+			GameObject lights = Child("CountdownLights", gui.transform, new Vector3(0, 4, 9));
+			CountdownLights cl = lights.AddComponent<CountdownLights>();
+			cl.red1 = Child("Red1", lights.transform, Vector3.zero).AddComponent<Renderer>();
+			cl.red2 = Child("Red2", lights.transform, Vector3.zero).AddComponent<Renderer>();
+			cl.orange = Child("Orange", lights.transform, Vector3.zero).AddComponent<Renderer>();
+			cl.green = Child("Green", lights.transform, Vector3.zero).AddComponent<Renderer>();
+			cl.countDown = lights.AddComponent<AudioSource>();
+
 			GameObject start = new GameObject("StartAnimations");
 			StartAnimations sa = start.AddComponent<StartAnimations>();
 			sa.cam = cam;
@@ -109,14 +117,6 @@ public static class RaceScene
 			GameObject skip = Child("Skip", gui.transform, new Vector3(5, 4, 9));
 			skip.AddComponent<BoxCollider>();
 			sa.buttomSkip = skip.AddComponent<BasicButton>();
-
-			GameObject lights = Child("CountdownLights", gui.transform, new Vector3(0, 4, 9));
-			CountdownLights cl = lights.AddComponent<CountdownLights>();
-			cl.red1 = Child("Red1", lights.transform, Vector3.zero).AddComponent<Renderer>();
-			cl.red2 = Child("Red2", lights.transform, Vector3.zero).AddComponent<Renderer>();
-			cl.orange = Child("Orange", lights.transform, Vector3.zero).AddComponent<Renderer>();
-			cl.green = Child("Green", lights.transform, Vector3.zero).AddComponent<Renderer>();
-			cl.countDown = lights.AddComponent<AudioSource>();
 		});
 		return gm;
 	}

@@ -188,6 +188,7 @@ public class EndRaceTests
 		Engine.Frame();
 		Host.Tap(gui.buttomPause);
 		Assert.False(gui.pauseMenu.buttonTournament.gameObject.activeSelf);
+		IM.startsIn = IM.StartPoint.Configure;
 		Host.Tap(gui.pauseMenu.buttonMenu);
 		Assert.Equal("LoadCircuit", Application.loadedLevelName);
 		Assert.Equal("StartGameScene", LoadCircuit.levelName);
@@ -201,6 +202,14 @@ public class EndRaceTests
 		Assert.Equal("StartGameScene", LoadCircuit.levelName);
 		Assert.Equal(IM.StartPoint.Tournament, IM.startsIn);
 		Assert.Equal(1f, AudioListener.volume);
+
+		Race();
+		Engine.Frame();
+		Host.Tap(gui.buttomPause);
+		LoadCircuit.levelName = null;
+		Host.Tap(gui.pauseMenu.buttonAgain);
+		Assert.Equal("Circuit43", LoadCircuit.levelName);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
@@ -226,6 +235,7 @@ public class EndRaceTests
 		Assert.True(GA.API.Design.Events.Exists(e => e.Name == "Torneo:Torneos:NULL:Circuit43:Monedas" && e.HasValue));
 		Assert.Equal(-3f, gui.buttonAgain.transform.localPosition.y, 2);
 		Assert.True(gui.trailer.activeSelf);
+		LoadCircuit.levelName = null;
 		Host.Tap(gui.buttonAgain);
 		Assert.Equal("LoadCircuit", Application.loadedLevelName);
 		Assert.Equal("Circuit43", LoadCircuit.levelName);
@@ -251,6 +261,8 @@ public class EndRaceTests
 		Engine.Run(4.5f);
 		Assert.Equal("gold", gui.positions.material.mainTexture.name);
 		Assert.Equal(Money.GameMoney.ToString(), gui.coinsStart.text);
+		Host.Tap(gui.buttonShare);
+		Assert.Equal("VideoScene", LoadCircuit.levelName);
 	}
 
 	[Fact]
@@ -269,6 +281,10 @@ public class EndRaceTests
 			Assert.Equal(shown[i], gui.popup.gameObject.activeSelf);
 			Assert.Equal(shown[i] ? "Tournament unlocked: Desert" : "", gui.popup.textMessage.text);
 		}
+		Engine.Run(6);
+		Host.Tap(gui.buttonMenu);
+		Assert.Equal("StartGameScene", LoadCircuit.levelName);
+		Assert.Equal(IM.StartPoint.Configure, IM.startsIn);
 	}
 
 	[Fact]
@@ -294,8 +310,18 @@ public class EndRaceTests
 		Drive(() => tutorial.tutorialCoins.activeSelf, 2);
 		Assert.Equal(1, Money.GameMoney);
 		Host.Tap(tutorial.closeButton);
+		// The first box, then the first effect the player's car takes (a turbo power-up, used).
+		GM.powerUps = new[] { Engine.Prefab("PowerUps/Turbo", go => { go.AddComponent<PowerUpActive>(); go.AddComponent<TurboPUUser>(); }) };
+		RaceScene.Box<BoxCollider>("Box", null, car.position, Vector3.one, true, "PU").gameObject.AddComponent<PowerUpIten>();
+		Drive(() => tutorial.tutorialPowerUps.activeSelf, 2);
+		Assert.True(tutorial.tutorialPowerUps.activeSelf);
+		Host.Tap(tutorial.closeButton);
+		Drive(() => GM.mainCar.HavePowerUp, 3);
+		GM.mainCar.UsePowerUp();
+		Assert.True(tutorial.tutorialBox.activeSelf && !tutorial.tutorialPowerUps.activeSelf);
+		Host.Tap(tutorial.closeButton);
 		Assert.False(tutorial.back.activeSelf);
-		Assert.False(tutorial.tutorialTouch.activeSelf || tutorial.tutorialControl.activeSelf || tutorial.tutorialCoins.activeSelf);
+		Assert.False(tutorial.tutorialTouch.activeSelf || tutorial.tutorialControl.activeSelf || tutorial.tutorialCoins.activeSelf || tutorial.tutorialBox.activeSelf);
 	}
 
 	[Fact]

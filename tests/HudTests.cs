@@ -182,6 +182,12 @@ public class HudTests : System.IDisposable
 		Engine.Run(1);
 		Assert.True(GM.IsTouchingWheel);
 		Assert.Equal(270, round.transform.eulerAngles.z, 0);
+		// The car turns the way the wheel points (here to the right, off the circuit's curve).
+		Vector3 way = new Vector3(1, 0, -1), before = car.transform.forward;
+		Input.SetAxis("Vertical", -1);
+		Engine.Run(1);
+		Assert.True(Vector3.Angle(car.transform.forward, way) < Vector3.Angle(before, way) - 10, before + " " + car.transform.forward);
+		Input.SetAxis("Vertical", 0);
 		Input.SetAxis("Horizontal", 0);
 		Engine.Frame();
 		Assert.False(GM.IsTouchingWheel);

@@ -25,6 +25,8 @@ public class RulesTests
 		Assert.Equal(1, GM.positionsDic[b]);
 		Assert.Equal(2, GM.positionsDic[a]);
 		Assert.True(a.distToEnd > b.distToEnd);
+		// Rivals far ahead of the player are held back, the furthest most.
+		Assert.True(GM.aIVelMulti < 0 && c.distAcc < b.distAcc && b.distAcc < a.distAcc);
 	}
 
 	[Fact]
