@@ -47,7 +47,7 @@ public class MenuTests : IDisposable
 	class Menu { public IM im; public MainMenu main; public ConfigManager config; public BuyPopUpManager buy; public PopUpBasic popUp; public OptionsController options; public InterfaceMenu face; public Transform bike; }
 
 	// The menu scene (level "StartGameScene") with the objects IM and its screens look up.
-	static Menu BuildMenu()
+	static Menu BuildMenu(params TournamentMode.TournamentDesc[] tours)
 	{
 		RaceScene.RegisterPrefabs();
 		Engine.RegisterLevel("LoadCircuit", () => { });
@@ -89,18 +89,34 @@ public class MenuTests : IDisposable
 			p.popupMessage = Text("Message", p.transform); p.popupMessageShadow = Text("Shadow", p.transform);
 			p.back = Shown("Back", p.transform).gameObject; p.popUpAnchor = Go("Anchor", p.transform);
 
-			// The tournament screen, its list left inactive (job 21's tests drive it).
+			// The tournament screen: a list slot per given tournament (the list left inactive if none) and one 3-circuit frame.
 			CameraMovement camMove = Add<CameraMovement>("CameraMovement");
 			TournamentControl tc = Add<TournamentControl>("Tournaments");
 			Transform tt = tc.transform;
 			GameObject list = Go("TournamentContainer", tt);
 			list.SetActive(false);
-			list.AddComponent<Swipe>();
+			foreach (TournamentMode.TournamentDesc t in tours) Go("Locked", Go(t.name, list.transform).transform);
+			Swipe swipe = list.AddComponent<Swipe>();
+			swipe.cam = gui;
+			swipe.ColliderDetection = true;
 			tc.SwipeCol = Btn("SwipeCol", Go("List", tt).transform);
-			tc.SwipeTournaments = tc.ModeTournaments = tc.TournamentName = Go("Screens", tt);
-			tc.stars = Text("Stars", tt);
-			(tc.tournamentMode = Add<TournamentMode>("Mode", tt)).tournaments = new TournamentMode.TournamentDesc[0];
-			tc.frame3 = tc.frame4 = tc.frame5 = tc.frame6 = Add<ShowAndHideAnim>("Frame", tt).gameObject.AddComponent<TournamentFrame>();
+			list.GetComponent<SwipeControl>().mouseColl = tc.SwipeCol.collider;
+			tc.ModeTournaments = tc.TournamentName = Go("Screens", tt);
+			tc.SwipeTournaments = tours.Length > 0 ? list : tc.ModeTournaments;
+			tc.stars = Text("Stars", tt); tc.tournamentTitle = Text("Title", tt); tc.startLevel = Text("Level", tt); tc.buttonTitle = Text("Name", tt);
+			(tc.tournamentMode = swipe.GetComponent<TournamentMode>()).tournaments = tours;
+			tc.returnBtn = Btn("Return", tt);
+			tc.badge = Add<TutorialBadge>("Badge", tt);
+			ShowAndHideAnim fa = Add<ShowAndHideAnim>("Frame", tt);
+			fa.dest = new Vector3(0, 20, 0);
+			TournamentFrame f = tc.frame3 = tc.frame4 = tc.frame5 = tc.frame6 = fa.gameObject.AddComponent<TournamentFrame>();
+			f.frames = new TournamentFrame.Frame[3];
+			for (int i = 0; i < 3; i++)
+			{
+				BasicButton cb = Btn("Circuit" + i, f.transform);
+				Renderer r = Shown("Marks", cb.transform).renderer;
+				f.frames[i] = new TournamentFrame.Frame { buttonFrame = cb, frame = cb.renderer, position = r, star1 = r, star2 = r, star3 = r };
+			}
 			tc.tournamentListAnims = tc.tournamentAnims = new ShowAndHideAnim[0];
 
 			OptionsController o = m.options = Add<OptionsController>("Garage");
@@ -254,10 +270,26 @@ public class MenuTests : IDisposable
 	public void MenuOpensTheTournamentOnlyAfterATournamentRace()
 	{
 		IM.startsIn = IM.StartPoint.Tournament;
-		TournamentControl.lastTournament = new TournamentMode.TournamentDesc { name = "Cup" };
-		Menu m = BuildMenu();
+		TournamentMode.TournamentDesc[] tours = new TournamentMode.TournamentDesc[2];
+		for (int i = 0; i < 2; i++)
+			tours[i] = new TournamentMode.TournamentDesc { name = "Cup" + i, id = "Cup" + i, circuits = new[] { new TournamentMode.CircuitDesc { name = "Circuit" + (4 + i) }, new TournamentMode.CircuitDesc { name = "Circuit7" }, new TournamentMode.CircuitDesc { name = "Circuit8" } } };
+		TournamentControl.lastTournament = new TournamentMode.TournamentDesc { name = "Cup1" }; // the last menu's own copy, as after a scene load
+		Menu m = BuildMenu(tours);
 		Engine.Run(1.5f);
 		Assert.False(m.face.gameObject.activeSelf);
+		TournamentControl tc = m.im.tournamentControl;
+		Assert.Equal("", tc.tournamentTitle.text);
+		Assert.Equal(20f, tc.frame3.transform.localPosition.y);
+
+		GM.inTournament = true;
+		Engine.LoadLevel("StartGameScene");
+		Engine.Run(2f);
+		tc = m.im.tournamentControl;
+		Assert.Equal("Cup1", tc.tournamentTitle.text);
+		Assert.Equal("0/9", tc.startLevel.text);
+		Assert.Equal(0f, tc.frame3.transform.localPosition.y);
+		Assert.Equal("Circuit5", tc.frame3.frames[0].frame.material.mainTexture.name);
+		Assert.True(m.face.money.gameObject.activeSelf);
 		Assert.Equal(0, Engine.errors);
 	}
 
