@@ -224,6 +224,7 @@ public class EndRaceTests
 		Engine.Run(7);
 
 		Assert.True(gui.buttomPause.block);
+		Assert.InRange(Camera.main.transform.position.y - GM.mainCar.transform.position.y, 1.2f, 1.3f); // Cam at its far distance (2.5, half of it above)
 		Assert.False(gui.buttomPause.collider.enabled);
 		Assert.False(gui.wheelRound.gameObject.activeSelf);
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", gui.time.text);

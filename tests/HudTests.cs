@@ -193,15 +193,16 @@ public class HudTests : System.IDisposable
 		Assert.False(GM.IsTouchingWheel);
 
 		// Zoom zones move the camera nearer or farther.
-		float[] dist = new float[2];
-		string[] zones = { "CZI", "CZO" };
-		for (int i = 0; i < 2; i++)
+		float[] dist = new float[3];
+		string[] zones = { "CZI", "CZO", "CZN" };
+		for (int i = 0; i < 3; i++)
 		{
 			RaceScene.Box<BoxCollider>(zones[i], null, car.transform.position, Vector3.one * 3, true, zones[i]);
 			Drive(1.5f);
 			dist[i] = Vector3.Distance(main.transform.position, car.transform.position);
 		}
 		Assert.True(dist[1] > dist[0] + 1);
+		Assert.InRange(dist[2], dist[0] + 0.3f, dist[1] - 0.6f);
 		Input.SetMouse(Input.mousePosition, false);
 		Engine.Frame();
 		second.GetComponent<SmoothFollow>().target = car.transform;

@@ -216,6 +216,22 @@ public class PowerUpTests
 		Host.Tap(icon.transform);
 		Assert.IsType<ShieldActive>(Effect(car));
 		Assert.True(Shown(SHIELD));
+
+		// A second box while holding one: the old one goes first; the Jump button uses the new one.
+		PowerUpUser old = null;
+		foreach (int k in new[] { TURBO, DOUBLE })
+		{
+			old = (PowerUpUser)Get(car, "powerUp");
+			box = Box(car.transform.position + Vector3.up * 5);
+			Engine.Frame();
+			box.power = k;
+			box.transform.position = car.transform.position;
+			Assert.True(Engine.RunUntil(() => box == null, 1) && Engine.RunUntil(() => car.HavePowerUp, 1));
+		}
+		Assert.True(old == null);
+		Input.SetButton("Jump", true);
+		Assert.True(Engine.RunUntil(() => Effect(car) is DoubleActive, 1));
+		Input.SetButton("Jump", false);
 		Assert.Equal(0, Engine.errors);
 	}
 

@@ -46,4 +46,48 @@ public class RaceTests
 		Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, places);
 		Assert.Equal(GM.positionsDic[GM.mainCar], GM.mainCar.properties.lastRacePos);
 	}
+
+	// An intro of two trajectories (given out of order): the camera flies each, circles the player's car, then the race camera is back.
+	[Fact]
+	public void TheIntroFliesItsTrajectoriesCirclesThePlayerAndTheSkipButtonEndsIt()
+	{
+		StartAnimations sa = null;
+		System.Action<GameplayManager> intro = g =>
+		{
+			sa = Object.FindObjectOfType<StartAnimations>();
+			sa.animationMain = new GameObject("Intro").transform;
+			foreach (int x in new[] { 20, 0 })
+			{
+				Transform t = RaceScene.Child(x == 0 ? "A" : "B", sa.animationMain, Vector3.zero).transform;
+				RaceScene.Child("PosStart", t, new Vector3(x, 5, 0));
+				RaceScene.Child("PosEnd", t, new Vector3(x + 10, 5, 0));
+			}
+		};
+		Host.Race(1, intro);
+		int ended = 0;
+		GM.EndStartAnimation += () => ended++;
+		Transform cam = sa.cam.transform, car = GM.mainCar.transform;
+		foreach (int x in new[] { 0, 10, 20, 30 })
+		{
+			Assert.True(Engine.RunUntil(() => Vector3.Distance(cam.position, new Vector3(x, 5, 0)) < 0.01f, 4), x + " " + cam.position);
+			Assert.False(sa.cam.enabled);
+		}
+		Assert.True(Engine.RunUntil(() => Vector3.Distance(cam.position, car.position) < 1.2f, 4));
+		Vector3 from = cam.position - car.position;
+		float turned = 0;
+		Assert.True(Engine.RunUntil(() => { turned = Mathf.Max(turned, Vector3.Angle(from, cam.position - car.position)); return ended == 1; }, 4));
+		Assert.True(turned > 90, turned.ToString());
+		Assert.True(sa.cam.enabled);
+		Assert.False(sa.buttomSkip.gameObject.activeSelf);
+
+		Host.Race(1, intro);
+		ended = 0;
+		GM.EndStartAnimation += () => ended++;
+		Engine.Run(1);
+		Host.Tap(sa.buttomSkip);
+		Assert.Equal(1, ended);
+		Assert.True(sa.cam.enabled);
+		Engine.Run(8);
+		Assert.Equal(1, ended);
+	}
 }
