@@ -30,7 +30,7 @@ public class PowerUpTests
 			string kind = Kinds[k];
 			GameObject active = k == TURBO ? null : Engine.Prefab("PowerUps/" + kind + "Active", go =>
 			{
-				go.AddComponent(kind + "Active");
+				go.AddComponent(typeof(Car).Assembly.GetType(kind + "Active"));
 				if (k == ANCHOR) { go.AddComponent<Rigidbody>(); go.AddComponent<HingeJoint>(); }
 				if (k == MAGNET)
 				{
@@ -63,14 +63,14 @@ public class PowerUpTests
 						part.AddComponent<Rigidbody>().isKinematic = true;
 					}
 				}
-				Component ground = go.AddComponent(kind + "Ground");
+				Component ground = go.AddComponent(typeof(Car).Assembly.GetType(kind + "Ground"));
 				Set(ground, "activate", active);
 				if (k == TOMATO) Set(ground, "bangSound", new AudioClip("bang", 1f));
 			});
 			pus[k] = Engine.Prefab("PowerUps/" + kind, go =>
 			{
 				if (k == TURBO) go.AddComponent<PowerUpActive>();
-				Component user = go.AddComponent(kind + "PUUser");
+				Component user = go.AddComponent(typeof(Car).Assembly.GetType(kind + "PUUser"));
 				if (release != null) Set(user, "release", release);
 				RaceScene.Child("Model", go.transform, Vector3.zero).AddComponent<Renderer>();
 			});

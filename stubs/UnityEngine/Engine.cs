@@ -71,7 +71,6 @@ namespace UnityEngine
 			objects.RemoveAll(o => o.destroyed);
 			Application.loadedLevelName = name;
 			Application.loadedLevel = levels.IndexOf(name);
-			Time.timeSinceLevelLoad = 0;
 			Action builder;
 			if (builders.TryGetValue(name, out builder)) Build(builder);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -274,7 +273,7 @@ namespace UnityEngine
 			try
 			{
 				object r = m.Invoke(mb, m.GetParameters().Length == 1 ? new object[] { arg } : null);
-				if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r, name);
+				if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
 			}
 			catch (TargetInvocationException e)
 			{
@@ -286,9 +285,9 @@ namespace UnityEngine
 
 		// Coroutines and Invoke
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string name)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = mb, methodName = name };
+			Coroutine co = new Coroutine { owner = mb };
 			co.stack.Push(routine);
 			mb.coroutines.Add(co);
 			Advance(co);
@@ -357,15 +356,6 @@ namespace UnityEngine
 
 		// Instantiate
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name);
-				if (t != null) return t;
-			}
-			return null;
-		}
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			GameObject src = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);

@@ -107,7 +107,7 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f;
 		public float suspensionDistance = 0.3f;
-		public float brakeTorque, motorTorque, steerAngle;
+		public float brakeTorque;
 		WheelFrictionCurve m_Forward = new WheelFrictionCurve { stiffness = 1f };
 		WheelFrictionCurve m_Sideways = new WheelFrictionCurve { stiffness = 1f };
 		public WheelFrictionCurve forwardFriction { get { return m_Forward; } set { m_Forward = value; } }
@@ -485,8 +485,8 @@ namespace UnityEngine
 			foreach (WheelCollider w in ws)
 			{
 				if (!w.m_Grounded) continue;
-				Vector3 r = w.m_Hit.point - com, n = w.m_Hit.normal, up = w.transform.up;
-				Vector3 fw = Quaternion.AngleAxis(w.steerAngle, up) * w.transform.forward;
+				Vector3 r = w.m_Hit.point - com, n = w.m_Hit.normal;
+				Vector3 fw = w.transform.forward;
 				fw = (fw - n * Vector3.Dot(fw, n)).normalized;
 				Vector3 sd = Vector3.Cross(n, fw);
 				r -= n * Vector3.Dot(r, n);
@@ -494,7 +494,6 @@ namespace UnityEngine
 				float frac = 1f - Mathf.Exp(-Mathf.Max(0f, w.sidewaysFriction.stiffness) * SideRate * dt);
 				b.ApplyImpulse(sd * (-vs * frac / (invM + Vector3.Cross(r, sd).sqrMagnitude * b.InvInertia)), r);
 				float radius = Mathf.Max(w.radius, 1e-3f);
-				if (w.motorTorque != 0f) b.velocity += fw * (w.motorTorque / radius * dt * invM);
 				float vf = Vector3.Dot(b.velocity, fw);
 				bool locked = false;
 				if (w.brakeTorque > 0f)

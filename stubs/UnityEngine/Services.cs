@@ -11,18 +11,14 @@ namespace UnityEngine
 		internal static bool inFixedStep;
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
 		public static float time { get { return inFixedStep ? m_FixedTime : m_Time; } }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta * timeScale; } }
-		public static float unscaledDeltaTime { get { return frameDelta; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get; internal set; }
 		public static int frameCount { get; private set; }
 
 		internal static void Reset()
 		{
 			frameDelta = m_Time = m_FixedTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; inFixedStep = false;
-			timeSinceLevelLoad = 0;
 		}
 		internal static void BeginFrame(float dt)
 		{
@@ -30,18 +26,14 @@ namespace UnityEngine
 			frameCount++;
 			realtimeSinceStartup += dt;
 			m_Time += dt * timeScale;
-			timeSinceLevelLoad += dt * timeScale;
 		}
 		internal static void FixedStep() { m_FixedTime += fixedDeltaTime; }
 	}
-
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 
 	public static class Screen
 	{
 		public static int width = 1024;
 		public static int height = 768;
-		public static ScreenOrientation orientation { get { return width >= height ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -67,7 +59,6 @@ namespace UnityEngine
 		private static HashSet<KeyCode> keysBefore = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		private static Dictionary<string, float> axes = new Dictionary<string, float>();
 		private static HashSet<string> buttons = new HashSet<string>(), buttonsBefore = new HashSet<string>(), buttonsDown = new HashSet<string>();
-		public static bool multiTouchEnabled = true;
 
 		// Host side: what the player does, read by the game from the next frame on.
 		public static void SetMouse(Vector3 position, bool pressed) { mouse = position; held = pressed; }
@@ -103,7 +94,6 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])m_Touches.Clone(); } }
 		public static Touch GetTouch(int index) { return m_Touches[index]; }
 		public static bool GetKey(KeyCode key) { bool v; return keys.TryGetValue(key, out v) && v; }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
 		public static bool GetButtonDown(string buttonName) { return buttonsDown.Contains(buttonName); }
 		public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Count > 0 || down; } }
@@ -117,14 +107,12 @@ namespace UnityEngine
 		public static int loadedLevel = -1;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static string lastURL;
-		public static bool isPlaying = true;
 
 		internal static void Reset() { loadedLevelName = ""; loadedLevel = -1; systemLanguage = SystemLanguage.English; lastURL = null; }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.CanLoad(levelName); }
 		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return Engine.CanLoad(levelIndex); }
 		public static void OpenURL(string url) { lastURL = url; }
-		public static void Quit() { }
 	}
 
 	public static class PlayerPrefs
@@ -133,20 +121,15 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { values[key] = value; }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
-		public static float GetFloat(string key, float defaultValue = 0f) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static void SetString(string key, string value) { values[key] = value; }
 		public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
-		public static void Save() { }
 	}
 
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -175,8 +158,6 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Engine.errors++; Console.Error.WriteLine("Error: " + message); }
-		public static void LogException(Exception e) { Engine.errors++; Console.Error.WriteLine(e); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 	}
 }
