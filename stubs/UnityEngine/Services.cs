@@ -134,7 +134,7 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+		private static readonly string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
