@@ -270,15 +270,16 @@ public class EndRaceTests
 	public void TheTournamentUnlockedMessageShowsOnceWhenTheNewStarsReachTheNextTournament()
 	{
 		Race();
-		TournamentMode.NextUnlock = 3;
+		TournamentMode.AllStars = 0;
+		TournamentMode.NextUnlock = 2;
 		TournamentMode.NexUnlockName = "Desert";
 		int[] allStars = { 1, 2, 3 }, places = { 2, 1, 0 };
 		bool[] shown = { false, true, false };
 		for (int i = 0; i < places.Length; i++)
 		{
 			if (i > 0) Again();
-			TournamentMode.AllStars = allStars[i];
 			EndAt(places[i], 0);
+			Assert.Equal(allStars[i], TournamentMode.AllStars);
 			Assert.Equal(shown[i], gui.popup.gameObject.activeSelf);
 			Assert.Equal(shown[i] ? "Tournament unlocked: Desert" : "", gui.popup.textMessage.text);
 		}
@@ -323,6 +324,12 @@ public class EndRaceTests
 		Host.Tap(tutorial.closeButton);
 		Assert.False(tutorial.back.activeSelf);
 		Assert.False(tutorial.tutorialTouch.activeSelf || tutorial.tutorialControl.activeSelf || tutorial.tutorialCoins.activeSelf || tutorial.tutorialBox.activeSelf);
+
+		// The settings' tutorial switch off: no tip.
+		Race(tutorialCircuit: true);
+		PlayerPrefs.SetInt("ShowTutorial", 0);
+		Engine.Frame();
+		Assert.True(tutorial == null);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // The garage of the menu scene (jobs 16-19) and the coin purchases of its pop-ups, built in code with the children
-// and fields its scripts look up; IM.Awake's set-ups are called here in IM's order.
+// and fields its scripts look up; IM.Awake's set-ups are called here in IM's order while the level loads, and the
+// garage opens with no frame run before it, as IM.Start opens it after a race.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -107,8 +108,7 @@ public class GarageTests : IDisposable
 		RaceScene.RegisterPrefabs();
 		foreach (string owned in new[] { "CHS-001", "CHS-002", "ESC-001", "WHL-001", "Kevin", "Penny" }) PlayerPrefs.SetInt(owned, 1);
 		RaceCharracterSelection.CharracterName = PlayerPrefs.GetString("SelectedChar", "Kevin");
-		PopUpBasic popUp = null;
-		Engine.Build(() =>
+		Engine.RegisterLevel("StartGameScene", () =>
 		{
 			GameObject root = new GameObject("GUI Camera");
 			cam = root.AddComponent<Camera>();
@@ -189,22 +189,22 @@ public class GarageTests : IDisposable
 
 			GameObject pop = Child("PopUp", r, 0, 0, 4);
 			pop.SetActive(false);
-			popUp = pop.AddComponent<PopUpBasic>();
+			PopUpBasic popUp = pop.AddComponent<PopUpBasic>();
 			popUp.iconNoMoney = Child("NoMoney", pop.transform).AddComponent<Renderer>();
 			popUp.iconOK = Child("OK", pop.transform).AddComponent<Renderer>();
 			popUp.popupMessage = Text("Message", pop.transform);
 			popUp.popupMessageShadow = Text("Shadow", pop.transform);
 			(popUp.back = Child("Back", pop.transform)).AddComponent<Renderer>();
 			popUp.popUpAnchor = Child("Anchor", pop.transform);
+			popUp.SetUp();
+			oc.SetUp();
+			camMove.SetUp();
+			CustomizeVehicle.LoadCustom(moto, false);
+			upgrade.SetUp();
 		});
-		popUp.SetUp();
-		oc.SetUp();
-		camMove.SetUp();
-		CustomizeVehicle.LoadCustom(moto, false);
-		upgrade.SetUp();
 		IM.ShowPopUp += m => popUps.Add(m);
 		IM.ShowMainMenu += () => mainMenus++;
-		Engine.Frame();
+		Engine.LoadLevel("StartGameScene");
 	}
 
 	void Open(OptionsController.CustomState state)
@@ -357,8 +357,10 @@ public class GarageTests : IDisposable
 		Assert.False(upgrade.gameObject.activeSelf);
 		Assert.Equal(new[] { M.Congratulations }, popUps);
 		Assert.Contains(GA.API.Design.Events, e => e.Name == "Torneo:Stats:Velocidad:Compro" && e.Value == 4);
-		VehicleManager.CreateNewTourment();
+		Engine.RegisterLevel("Circuit43", () => RaceScene.Build());
+		Engine.LoadLevel("Circuit43");
 		Assert.Equal(1 + BuyUpgrade.speedAdd * 3, GM.mainPlayerProperties.speed, 5);
+		Assert.Equal(4, PlayerPrefs.GetInt("Speed"));
 		Assert.Equal(0, Engine.errors);
 	}
 

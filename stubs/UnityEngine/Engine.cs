@@ -75,6 +75,7 @@ namespace UnityEngine
 			if (builders.TryGetValue(name, out builder)) Build(builder);
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (Live(mb)) Call(mb, "OnLevelWasLoaded", Application.loadedLevel);
+			ProcessDestroyQueue();
 		}
 		internal static bool CanLoad(string name) { return builders.ContainsKey(name); }
 		internal static bool CanLoad(int index) { return index >= 0 && index < levels.Count; }

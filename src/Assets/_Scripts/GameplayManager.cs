@@ -36,11 +36,6 @@ public class GameplayManager : MonoBehaviour
 	
 	void Awake()
 	{
-	#region Testing Variables
-		PlayerPrefs.SetInt("Speed", 5);
-		PlayerPrefs.SetInt("Acceleration", 5);
-		PlayerPrefs.SetInt("Turbo", 5);
-	#endregion 
 		
 		GM.Setup();
 

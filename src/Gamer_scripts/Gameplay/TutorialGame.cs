@@ -32,7 +32,7 @@ public class TutorialGame : MonoBehaviour {
     }
 
 	void Start () {
-		if(GM.currentCircuit == null || !GM.currentCircuit.tutorial)
+		if(GM.currentCircuit == null || !GM.currentCircuit.tutorial || PlayerPrefs.GetInt("ShowTutorial", 1) == 0)
 		{
 			Destroy(this.gameObject);
 			return;

@@ -196,6 +196,7 @@ public class GUIManager : MonoBehaviour
                     PopupInGame.AddMessage((lt == null?"Tournament unlocked:":lt.text).StringBreaker(30) + " " + TournamentMode.NexUnlockName);
                     PlayerPrefs.SetInt("Tournament unlocked: " + TournamentMode.NexUnlockName, 1);
                 }
+                TournamentMode.AllStars = nextStart;
             }
         }
         GA.API.Design.NewEvent("Torneo:Torneos:"+TournamentControl.lastTournament.name.Replace(" ", string.Empty)+":"+Application.loadedLevelName+":Pos",currentPos+1);
