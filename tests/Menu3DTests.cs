@@ -197,7 +197,14 @@ public class Menu3DTests : IDisposable
 		Go("BG", buy.transform);
 		BuyElement be = buy.AddComponent<BuyElement>();
 		be.MyCam = cam2D;
-		be.CloseButton = be.BuyItemButton = be.BuyMinButton = be.BuyMedButton = be.BuyMaxButton = Btn("BuyButton", buy.transform, 4, 2);
+		be.CloseButton = be.BuyMinButton = be.BuyMedButton = be.BuyMaxButton = Btn("BuyButton", buy.transform, 4, 2);
+		be.BuyItemButton = Btn("BuyItem", buy.transform, 0, -2);
+		be.HeaderMoney = nav.MyMoney;
+		GameObject pop = Go("PopUp", gui, 0, -1000, false);
+		ic.PopUp = pop.AddComponent<PopUpBasic>();
+		ic.PopUp.iconNoMoney = Go("NoMoney", pop.transform).renderer; ic.PopUp.iconOK = Go("OK", pop.transform).renderer;
+		ic.PopUp.popupMessage = ic.PopUp.popupMessageShadow = Go("Message", pop.transform).AddComponent<TextMesh>();
+		ic.PopUp.back = ic.PopUp.popUpAnchor = Go("Back", pop.transform);
 		cb.BuyPopUp = buy;
 		GameObject confirmPop = Go("ConfirmPopUp", gui, 0, -1000, false);
 		confirm = confirmPop.AddComponent<ConfirmItem>();
@@ -323,7 +330,8 @@ public class Menu3DTests : IDisposable
 	void Pick(string part)
 	{
 		CustomPart.CustomizedPart = part;
-		CustomPart.PresentItem = new GameObject("4_" + part + "_Name").transform;
+		CustomPart.PresentItem = Btn("4_" + part + "_Name", null, 0, 10).transform;
+		Go("PriceTextChar", Btn("PriceBoxItems", CustomPart.PresentItem, 0, 10).transform).AddComponent<TextMesh>().text = "500";
 		if (part.StartsWith("WHL")) CustomizeVehicle.Wheels(moto, part, false);
 		else if (part.StartsWith("CHS")) CustomizeVehicle.Chasis(moto, part, false);
 		else CustomizeVehicle.Escape(moto, part, false);
@@ -413,7 +421,24 @@ public class Menu3DTests : IDisposable
 		Answer(confirm.Acept);
 		Assert.Equal(P.BuyEscape, CameraBehaviour.State);
 		Assert.True(ib.BuyPopUp.activeSelf);
-		Assert.Equal(BuyElement.BuyPart.ESC, ib.BuyPopUp.GetComponent<BuyElement>().ThisPart);
+		BuyElement be = ib.BuyPopUp.GetComponent<BuyElement>();
+		Assert.Equal(BuyElement.BuyPart.ESC, be.ThisPart);
+
+		// Short of coins: the message and nothing spent; then, with enough, the part is paid, owned and fitted, and the menu goes on.
+		Money.GameMoney = 300;
+		Answer(be.BuyItemButton);
+		Assert.True(ic.PopUp.iconNoMoney.enabled && ic.PopUp.gameObject.activeSelf);
+		Assert.Equal(300, Money.GameMoney);
+		Engine.Run(2);
+		Money.GameMoney = 600;
+		Answer(be.BuyItemButton);
+		Assert.True(ic.PopUp.iconOK.enabled && !ib.BuyPopUp.activeSelf);
+		Assert.Equal(100, PlayerPrefs.GetInt("Money"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ESC-009"));
+		Assert.Equal("ESC-009", PlayerPrefs.GetString("MyEscape"));
+		Host.Tap(Point("customWheels"));
+		Engine.Run(0.3f);
+		Assert.Equal(P.CustomWheels, CameraBehaviour.State);
 		Assert.Equal(0, Engine.errors);
 	}
 
@@ -456,6 +481,10 @@ public class Menu3DTests : IDisposable
 		Assert.True(multi.transform.FindChild("JoinCharracters").gameObject.activeSelf);
 		Host.Tap(ib.ReturnButton);
 		Assert.Equal(CameraNavigation.Module.Home, nav.CameraPoint);
+		Engine.Run(3.2f);
+		Host.Tap(ib.MultButton);
+		Engine.Run(3.2f);
+		Assert.True(multi.btnWiFi.gameObject.activeInHierarchy && multi.btnBluetooth.gameObject.activeInHierarchy);
 		Assert.Equal(0, Engine.errors);
 	}
 

@@ -61,6 +61,7 @@ void  Update ()
                         {
                             CameraControl.ModuleHome();
                             InterfaceControl.StaticInterface(false);
+                            StartCoroutine(InterfaceControl.MultiplayerInterface(false));
                         }
                         break;
                     case "Custom":

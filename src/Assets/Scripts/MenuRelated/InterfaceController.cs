@@ -18,6 +18,8 @@ public class InterfaceController : MonoBehaviour
 	public GameObject CircuitModule;
 	public GameObject StoreModule;
 	public GameObject MultiplayerModule;
+	//Message pop-up of the scene
+	public PopUpBasic PopUp;
 	//private variables
 	//main interface
 	private Transform CustomPoints;
@@ -30,6 +32,12 @@ public class InterfaceController : MonoBehaviour
 		//Save the vector 3 values of the static interface for this play
 		ReturnButtonX = ReturnButton.transform.localPosition.x;
 		HeaderY = Header.transform.localPosition.y;
+		PopUp.SetUp();
+	}
+
+	void OnDestroy()
+	{
+		IM.ShowPopUp = null;
 	}
 
 	void Start()
@@ -376,7 +384,12 @@ public class InterfaceController : MonoBehaviour
 			}
 		}
 		else
+		{
 			MultiplayerModule.GetComponent<MultiplayerConnection>().MultState = MultiplayerConnection.Propieties.TypeConnection;
+			//vuelve al primer paso: el tipo de conexion
+			foreach (Transform Step in MultiplayerModule.transform)
+				Step.gameObject.SetActive(Step.name == "TypeConnection");
+		}
 	}
 
 	public void HeaderTextStart()
