@@ -718,6 +718,7 @@ public class Car : MonoBehaviour {
 		
 		if(powerUpEffect.descriptor.turbo)
 		{
+			turbos++; // the power-up's boost takes no turbo item
 			ActivateTurbo();
 		}
 	}

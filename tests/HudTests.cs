@@ -227,8 +227,13 @@ public class HudTests : System.IDisposable
 		Assert.Equal(1.5f, second.GetComponent<Camera>().aspect);
 		Vector3 behind = second.transform.position - car.transform.position;
 		Assert.Equal(10, new Vector2(behind.x, behind.z).magnitude, 0);
+		// Held, the half wheel drives the bike; released, it slows.
+		Engine.Run(3);
+		float v = car.velMag;
+		Assert.True(v > 4 && GM.IsTouchingWheel);
 		Input.SetMouse(Input.mousePosition, false);
-		Engine.Frame();
+		Engine.Run(1);
+		Assert.True(car.velMag < v - 1 && !GM.IsTouchingWheel);
 
 		Host.Tap(change);
 		Assert.Equal(0, GM.GetCamIndex);

@@ -255,6 +255,7 @@ public class PowerUpTests
 			Assert.Equal(k == TURBO ? car.turboVel * GM.maxVelTurbo : h.vel * Speeds[k], Vel(car), 3);
 			Assert.Equal(h.grip * (k == ICE ? 0.01f : (k == CLOUD || k == TOMATO) && car != player ? 0.4f : 1f), Grip(car), 5);
 			Assert.Equal(k == DOUBLE ? 2 : 1, (int)Get(car, "coinMultiplier"));
+			if (k == TURBO) Assert.Equal(0, car.turbos); // the boost takes no turbo item
 			if (k > TURBO && k < ANCHOR) Assert.Equal(car == player, Shown(k));
 			if (k == TOMATO) foreach (Transform part in Object.FindObjectOfType<TomatoGround>().transform) Assert.False(part.rigidbody.isKinematic);
 			if (k == ANCHOR) Assert.Same(car.rigidbody, h.fx.hingeJoint.connectedBody);

@@ -27,10 +27,16 @@ public class Wheel : MonoBehaviour
         {
             case Mouse.States.DOWN:
                 if (Mouse.GetTouch.currentPos.y < Screen.height * 0.4f)
+                {
                     pressing = true;
+                    if (GM.TouchWheel != null)
+                        GM.TouchWheel(true);
+                }
                 break;
             case Mouse.States.UP:
                 pressing = false;
+                if (GM.TouchWheel != null)
+                    GM.TouchWheel(false);
                 break;
         }
 
