@@ -29,14 +29,14 @@ public static class Host
 	}
 
 	// A race scene (example/RaceScene.cs) loaded as the level "Circuit43" with the extra objects a test's scene holds.
-	public static GameplayManager Race(int laps = 3, System.Action<GameplayManager> extra = null)
+	public static GameplayManager Race(int laps = 3, System.Action<GameplayManager> extra = null, float radius = 14f)
 	{
 		Fresh();
 		RaceScene.RegisterPrefabs();
 		GameplayManager gm = null;
 		Engine.RegisterLevel("Circuit43", () =>
 		{
-			gm = RaceScene.Build(laps);
+			gm = RaceScene.Build(laps, radius);
 			if (extra != null) Engine.Build(() => extra(gm));
 		});
 		Engine.LoadLevel("Circuit43");

@@ -7,7 +7,19 @@ public class RaceTests
 	[Fact]
 	public void RaceRunsFromCountdownToTheEndWithEveryCarPlaced()
 	{
-		Host.Race(laps: 2);
+		// A shortcut from CP01 to CP03 through a gate 6 m inside a circle of radius 30.
+		Collider gate = null;
+		Host.Race(2, g =>
+		{
+			RaceRanking.Shortcut s = new RaceRanking.Shortcut { checks = new GameObject("Shortcut").transform };
+			gate = RaceScene.Box<BoxCollider>("S0", s.checks, new Vector3(24, 1, 0), new Vector3(4, 3, 1), true, "CP");
+			Transform cps = g.GetComponent<RaceRanking>().checks;
+			s.start = cps.Find("CP01").collider;
+			s.finish = cps.Find("CP03").collider;
+			g.GetComponent<RaceRanking>().shortcuts = new[] { s };
+		}, 30);
+		List<string> passed = new List<string>();
+		GM.carInCheckpoint += (c, cp) => { if (c == GM.mainCar) passed.Add(cp.name); };
 		List<int> countdown = new List<int>();
 		int laps = 0;
 		bool ended = false;
@@ -20,11 +32,18 @@ public class RaceTests
 
 		for (float t = 0; !ended && t < 120; t += Engine.frameTime)
 		{
-			RaceScene.HoldWheelTowardAhead();
+			// From CP01 the arrow keys toward the gate until it is passed, else the wheel toward the way ahead.
+			Vector3 toGate = (gate.transform.position - GM.mainCar.transform.position).normalized;
+			bool keys = passed.Contains("CP01") && !passed.Contains("S0");
+			Input.SetAxis("Horizontal", keys ? toGate.x : 0);
+			Input.SetAxis("Vertical", keys ? toGate.z : 0);
+			if (keys) Input.SetMouse(Vector3.zero, false);
+			else RaceScene.HoldWheelTowardAhead();
 			Engine.Frame();
 		}
 
 		Assert.True(ended);
+		Assert.Equal(new[] { "CP00", "CP01", "S0", "CP03", "CP04" }, passed.GetRange(0, 5));
 		Assert.Equal(new[] { 3, 2, 1 }, countdown);
 		Assert.Equal(new[] { 2, 3, 4 }, lit);
 		Assert.True(cl == null);

@@ -113,8 +113,9 @@ public class TorqueLook : MonoBehaviour {
 		}
 		else {
 			if(aiTarget == null) {
-				car.aiTarget = aiTarget = AITarget.Create(GM.mainPath, transform);
+				car.aiTarget = aiTarget = AITarget.Create(GM.mainPath, transform, GM.shortcuts);
 			}
+			aiTarget.wheel = backDir;
 			
 			float speed = car.velMag / (car.properties.speed * GM.maxVel) * 0.5f;
 			
