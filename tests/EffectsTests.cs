@@ -33,7 +33,7 @@ public class EffectsTests
 		Host.Race(3, gm =>
 		{
 			GameObject.Find("Ground").layer = 9; // the track's layer, where the wheels look for the ground
-			foreach (string up in new[] { "Speed", "Acceleration" }) PlayerPrefs.SetInt(up, 5);
+			foreach (string up in new[] { "Speed", "Acceleration" }) PlayerPrefs.SetInt(up, 5); // bought up to level 5: the turns below are set for it
 			gm.effectAsphalt = Effect("Asphalt"); gm.effectDirt = Effect("Dirt"); gm.effectWood = Effect("Wood"); gm.effectWater = Effect("Water");
 			gm.groundClipAsphalt = asphalt;
 			GameObject mark = SkidmarkPrefab();

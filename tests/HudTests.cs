@@ -146,7 +146,7 @@ public class HudTests : System.IDisposable
 		TestLevelInst.TypeCamera = null;
 		Host.Race(3, g =>
 		{
-			foreach (string up in new[] { "Speed", "Acceleration" }) PlayerPrefs.SetInt(up, 5);
+			foreach (string up in new[] { "Speed", "Acceleration" }) PlayerPrefs.SetInt(up, 5); // bought up to level 5: the turns below are set for it
 			Transform gui = GameObject.Find("GUI Camera").transform;
 			main = GameObject.Find("Main Camera");
 			round = gui.GetComponentInChildren<WheelRound>();
