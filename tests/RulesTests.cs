@@ -27,6 +27,17 @@ public class RulesTests
 		Assert.True(a.distToEnd > b.distToEnd);
 		// Rivals far ahead of the player are held back, the furthest most.
 		Assert.True(GM.aIVelMulti < 0 && c.distAcc < b.distAcc && b.distAcc < a.distAcc);
+
+		// Two cars level on the grid keep their places from frame to frame; a race without rivals still sets their speed.
+		for (int n = 2; n > 0; n--)
+		{
+			Host.Race(1, g => { for (int i = 0; i < 6 - n; i++) g.carsFather.Find("Car" + i).gameObject.SetActive(false); });
+			Engine.Frame();
+			int place = GM.positionsDic[GM.mainCar];
+			Engine.Frame();
+			Assert.Equal(place, GM.positionsDic[GM.mainCar]);
+			Assert.False(float.IsNaN(GM.aIVelMulti));
+		}
 	}
 
 	[Fact]

@@ -227,7 +227,7 @@ public class RaceRanking : MonoBehaviour
 			}
 		}
 		
-		GM.medDistAI = aIDist = aIDist / numAI;
+		GM.medDistAI = aIDist = numAI > 0 ? aIDist / numAI : 0;
 		
 		float jDist = circuitDistance - GM.mainCar.distToEnd + circuitDistance * GM.mainCar.lap;
 		GM.aIVelMulti = Mathf.Clamp( ( jDist - aIDist - 8.0f ) * 0.01f, -0.5f, 0.2f );
@@ -245,7 +245,7 @@ public class RaceRanking : MonoBehaviour
 			if( a.lap < b.lap )
 				return 1;
 
-			return ( a.distToEnd < b.distToEnd ) ? -1 : 1;
+			return a.distToEnd.CompareTo( b.distToEnd );
 		} );
 		
 		for( int i = 0; i < positions.Length; ++i )
