@@ -177,6 +177,12 @@ public class TournamentTests
 		}
 		Assert.Same(tc.underConstruction, frames[3].frame.material.mainTexture);
 		Assert.True(frames[3].buttonFrame.block);
+		// Opened again, a 4th place's icon keeps its smaller size.
+		IM.ShowTournamentList();
+		Host.Tap(tc.SwipeCol);
+		Engine.Run(0.6f);
+		Assert.Equal(new Vector3(0.75f, 0.75f, 0.75f), frames[3].position.transform.localScale);
+		Assert.Equal(Vector3.one, frames[0].position.transform.localScale);
 
 		Engine.Run(1);
 		Host.Tap(frames[0].buttonFrame);
@@ -184,7 +190,7 @@ public class TournamentTests
 		Engine.Run(0.5f);
 		Assert.Equal("LoadCircuit", Application.loadedLevelName);
 		Assert.Equal("Circuit43", LoadCircuit.levelName);
-		Assert.Equal(new[] { "Torneo:Torneos:DesertCup", "Torneo:Torneos:DesertCup:Circuit43" }, GA.API.Design.Events.ConvertAll(e => e.Name).ToArray());
+		Assert.Equal(new[] { "Torneo:Torneos:DesertCup", "Torneo:Torneos:DesertCup", "Torneo:Torneos:DesertCup:Circuit43" }, GA.API.Design.Events.ConvertAll(e => e.Name).ToArray());
 		Assert.Equal(0, Engine.errors);
 	}
 

@@ -15,9 +15,12 @@ public class TournamentFrame : MonoBehaviour {
 
         Texture imag;
         string nameL;
+        Vector3 positionScale;
 
         public void Configure(string levelName, Texture outFrame, Texture[] positions) {
             Unload();
+            if (positionScale == Vector3.zero) positionScale = position.transform.localScale;
+            position.transform.localScale = positionScale;
             imag = Resources.Load("Textures/Levels/" + levelName, typeof(Texture)) as Texture;
             nameL = levelName;
             string path = TournamentControl.lastTournament.name + nameL + "P";
