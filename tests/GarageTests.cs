@@ -325,10 +325,12 @@ public class GarageTests : IDisposable
 	public void CustomizedPartIsTheLastTriedOn()
 	{
 		Garage();
+		PlayerPrefs.SetString("MyChasis", "CHS-009"); // fitted elsewhere: none of the list is the fitted one
 		Open(S.Custom);
 		Tap(Item(2));
 		Engine.Run(0.2f);
 		Assert.Equal("CHS-002", CustomPart.CustomizedPart);
+		Assert.Equal("CHS-002", Chasis(moto));
 		Tap(Item(1));
 		Engine.Run(0.2f);
 		Assert.Equal("CHS-001", CustomPart.CustomizedPart);

@@ -293,12 +293,16 @@ public class CustomPart : MonoBehaviour
 		string[] Param = coll.name.Split('_');
 		CustomizedPart = Param[1];
 
-		string chr = back.mainTexture.name;
-		switch(chr[chr.Length - 1])
+		string chr;
+		if (back != null)
 		{
-			case '1': back.mainTexture = backBW[0]; break;
-			case '2': back.mainTexture = backBW[1]; break;
-			case '3': back.mainTexture = backBW[2]; break;
+			chr = back.mainTexture.name;
+			switch(chr[chr.Length - 1])
+			{
+				case '1': back.mainTexture = backBW[0]; break;
+				case '2': back.mainTexture = backBW[1]; break;
+				case '3': back.mainTexture = backBW[2]; break;
+			}
 		}
 		
 		back = PresentItem.renderer.material;
