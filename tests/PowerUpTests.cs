@@ -293,6 +293,13 @@ public class PowerUpTests
 		Engine.Run(2.1f);
 		Assert.Equal(vel, Vel(car), 3);
 		Assert.False(iceBack.activeSelf);
+
+		// A thrown item over a gap (no track below) goes on along the path.
+		Transform thrown = ((GameObject)Object.Instantiate(Resources.Load("PowerUps/WaterGround"), new Vector3(0, 0.5f, 14), Quaternion.identity)).transform;
+		Engine.Frame();
+		GameObject.Find("Ground").layer = 0;
+		Engine.Run(0.5f);
+		Assert.InRange(new Vector2(thrown.position.x, thrown.position.z).magnitude, 12, 16);
 		Assert.Equal(0, Engine.errors);
 	}
 }

@@ -55,7 +55,8 @@ public class FollowPath : MonoBehaviour
 		Vector3 curr = p1 + cross * mag;
 
 		RaycastHit hit;		
-		Physics.Raycast(curr + Vector3.up * 0.5f, Vector3.down, out hit, 10, 1<<9);
+		if(!Physics.Raycast(curr + Vector3.up * 0.5f, Vector3.down, out hit, 10, 1<<9))
+			hit.point = curr;
 		dest = hit.point + Vector3.up * height;
 	}
 	
