@@ -349,6 +349,14 @@ public class Menu3DTests : IDisposable
 	public void CustomizeConfirmCancelAndBuy()
 	{
 		ToCustom();
+		// Customize tapped while the next bike slides in stays open when the slide ends; Return, and back to the first bike.
+		Drag(Right, Left);
+		Host.Tap(ib.CustomizeVehicle);
+		Engine.Run(0.6f);
+		Assert.Equal(P.CustomMoto, CameraBehaviour.State);
+		Host.Tap(ib.ReturnButton);
+		Drag(Left, Right);
+		Engine.Run(0.6f);
 		Host.Tap(ib.CustomizeVehicle);
 		Assert.Equal(P.CustomMoto, CameraBehaviour.State);
 		Engine.Run(0.3f);

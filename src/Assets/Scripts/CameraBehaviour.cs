@@ -98,7 +98,7 @@ public class CameraBehaviour : MonoBehaviour
             //Wheels
 			if(Hit.transform.name == "customWheels")
 			{
-				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomWheels || BuyPopUp.activeInHierarchy) return;
+				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomWheels || State == Phase.Sliding || BuyPopUp.activeInHierarchy) return;
 				
 				HideMotos();
 				CustomSound.Play();				
@@ -122,7 +122,7 @@ public class CameraBehaviour : MonoBehaviour
             //Chasis
 			if(Hit.transform.name == "customChasis")
 			{
-				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomChasis || BuyPopUp.activeInHierarchy) return;
+				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomChasis || State == Phase.Sliding || BuyPopUp.activeInHierarchy) return;
 				
 				HideMotos();
 				CustomSound.Play();
@@ -146,7 +146,7 @@ public class CameraBehaviour : MonoBehaviour
             //Escape
 			if(Hit.transform.name == "customEscape")
 			{
-				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomEscape || BuyPopUp.activeInHierarchy) return;
+				if(State == Phase.ConfirmChasis ||State == Phase.ConfirmEscape || State == Phase.ConfirmWheels || State == Phase.CustomEscape || State == Phase.Sliding || BuyPopUp.activeInHierarchy) return;
 				
 				HideMotos();
 				CustomSound.Play();
@@ -254,7 +254,8 @@ public class CameraBehaviour : MonoBehaviour
 	
 	private void SlideAgain()
 	{
-		State = Phase.SelectMoto;
+		if(State == Phase.Sliding)
+			State = Phase.SelectMoto;
 	}
 	//---------RETURN TO START POINT AND RESET ELEMENTS-------------//
 	public void ReturnToStart()
