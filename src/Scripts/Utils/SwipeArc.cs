@@ -1,4 +1,3 @@
-using System.Runtime.Remoting;
 using UnityEngine;
 
 //Select elements with swipe,by out
