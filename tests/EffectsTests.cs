@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11 and 12: the bike's and rider's effects in a race, and the decorations.
+// The bike's and rider's effects in a race, and the decorations.
 public class EffectsTests
 {
 	static readonly string[] Clips = { "Start_Race", "Idle", "Right_Turn", "Left_Turn", "Right_Turn_B", "Left_Turn_B", "Turbo", "Beat", "Right_Impact" };

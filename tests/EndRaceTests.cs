@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 8, 9 and 10: respawn and pause, the end of the race, the in-race tutorial.
+// Respawn and pause, the end of the race, the in-race tutorial.
 public class EndRaceTests
 {
 	GUIManager gui;

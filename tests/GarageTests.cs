@@ -1,4 +1,4 @@
-// The garage of the menu scene (jobs 16-19) and the coin purchases of its pop-ups, built in code with the children
+// The garage of the menu scene and the coin purchases of its pop-ups, built in code with the children
 // and fields its scripts look up; IM.Awake's set-ups are called here in IM's order while the level loads, and the
 // garage opens with no frame run before it, as IM.Start opens it after a race.
 using System;

@@ -1,4 +1,4 @@
-// Jobs 4-6 in a race: coins, turbo items (with the pick-up join and the turbo button) and item segments.
+// Coins, turbo items (with the pick-up join and the turbo button) and item segments.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;

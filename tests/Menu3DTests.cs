@@ -1,4 +1,4 @@
-// The first 3D menu (job 23): a camera flying between points and 3D buttons, built in code with the children and
+// The first 3D menu: a camera flying between points and 3D buttons, built in code with the children and
 // fields its scripts look up; the GUI buttons sit before an orthographic camera at (0,-1000,-10).
 using System;
 using UnityEngine;

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 13 (splash and loading), 14 (main menu), 15 (settings), 22 (localization) and the menu's joins.
+// Splash and loading, main menu, settings, localization and the menu's joins.
 public class MenuTests : IDisposable
 {
 	public MenuTests() { Fresh(); }
@@ -155,7 +155,7 @@ public class MenuTests : IDisposable
 		return m;
 	}
 
-	// Job 13: logos fade, the second logo shows, the menu loads; "Loading..." animates and a tap loads the level.
+	// Logos fade, the second logo shows, the menu loads; "Loading..." animates and a tap loads the level.
 	[Fact]
 	public void SplashFadesIntoTheMenuAndLoadingLoadsTheChosenLevel()
 	{
@@ -232,7 +232,7 @@ public class MenuTests : IDisposable
 		Assert.InRange(Time.time, 1.4f, 2.1f);
 	}
 
-	// Job 14: IM sets the menu up from the saved game; the store buttons and the quick race.
+	// IM sets the menu up from the saved game; the store buttons and the quick race.
 	[Fact]
 	public void MenuShowsTheSavedGameAndQuickRaceLoadsCircuit43()
 	{
@@ -318,7 +318,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(0, Engine.errors);
 	}
 
-	// Job 15: the tutorial switch is saved; credits scroll, back returns, close hides.
+	// The tutorial switch is saved; credits scroll, back returns, close hides.
 	[Fact]
 	public void SettingsSwitchTheTutorialAndShowTheCredits()
 	{
@@ -354,7 +354,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(0, Engine.errors);
 	}
 
-	// Job 22: a Spanish device gets the Spanish texts and store link; messages break into lines.
+	// A Spanish device gets the Spanish texts and store link; messages break into lines.
 	[Fact]
 	public void SpanishDeviceGetsSpanishTextsLinksAndBrokenMessages()
 	{
@@ -376,7 +376,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(0, Engine.errors);
 	}
 
-	// Issue 6, item 2: the menu's buttons open the settings and the coin packs.
+	// The menu's buttons open the settings and the coin packs.
 	[Fact]
 	public void MenuButtonsOpenTheSettingsAndTheCoinPacks()
 	{
@@ -398,7 +398,7 @@ public class MenuTests : IDisposable
 		Assert.Equal(0, Engine.errors);
 	}
 
-	// Issue 6, item 4: the 10000-coin achievement and the Game Center button reach the sign-in stand-in.
+	// The 10000-coin achievement and the Game Center button reach the sign-in stand-in.
 	[Fact]
 	public void AchievementAndGameCenterButtonReachGameCenter()
 	{

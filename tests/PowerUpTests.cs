@@ -1,4 +1,4 @@
-// Job 7: power-ups. A box gives one, its icon shows, a tap releases it; each kind's effect on a car and its recovery.
+// Power-ups: a box gives one, its icon shows, a tap releases it; each kind's effect on a car and its recovery.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The rules the jobs rest on: the race's path and ranking, touch input and buttons, texts, sounds and the rivals' list.
+// The rules the game rests on: the race's path and ranking, touch input and buttons, texts, sounds and the rivals' list.
 public class RulesTests
 {
 	static Vector3 Between(int a, int b)

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 24: the video scene and the test scene; job 25: the analytics events a flow sends.
+// The video scene and the test scene; the analytics events a flow sends.
 public class ScenesTests
 {
 	// A camera looking at +z that sees the buttons laid out in front of it.
