@@ -23,9 +23,9 @@ public class Start_offset : MonoBehaviour {
 				off = 0;
 			}
 			
-			Vector2 asd = new Vector2(0,off);
+			Vector2 offset = new Vector2(0,off);
 			
-			renderer.material.mainTextureOffset = asd;
+			renderer.material.mainTextureOffset = offset;
 		}
 	}
 }

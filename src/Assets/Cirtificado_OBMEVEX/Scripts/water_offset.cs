@@ -21,9 +21,9 @@ public class water_offset : MonoBehaviour {
 				off = 0;
 			}
 			
-			Vector2 asd = new Vector2(off,off);
+			Vector2 offset = new Vector2(off,off);
 			
-			renderer.material.mainTextureOffset = asd;
+			renderer.material.mainTextureOffset = offset;
 		}
 	}
 }
