@@ -26,47 +26,47 @@ public class ConservationOfAngularMomentum : MonoBehaviour {
 	// Update is called once per frame
 	void FixedUpdate () {
 		
-		Vector3 vTeste = transform.localEulerAngles;
+		Vector3 angles = transform.localEulerAngles;
 					
-		if(vTeste.x < 180)
+		if(angles.x < 180)
 		{
-			if(vTeste.x > 50)
+			if(angles.x > 50)
 			{
-				vTeste.x = 50;
+				angles.x = 50;
 			}
 			
-			com.z = vTeste.x * -0.05f;
+			com.z = angles.x * -0.05f;
 		}
 		else
 		{
-			if(vTeste.x < 310)
+			if(angles.x < 310)
 			{
-				vTeste.x = 310;
+				angles.x = 310;
 			}
 				
-			com.z = (360-vTeste.x) *0.05f;
+			com.z = (360-angles.x) *0.05f;
 		}
 		
-		if(vTeste.z < 180)
+		if(angles.z < 180)
 		{
-			if(vTeste.z > 50)
+			if(angles.z > 50)
 			{
-				vTeste.z = 50;
+				angles.z = 50;
 			}
 				
-			com.x = vTeste.z*0.005f;
+			com.x = angles.z*0.005f;
 		}
 		else
 		{
-			if(vTeste.z < 310)
+			if(angles.z < 310)
 			{
-				vTeste.z = 310;
+				angles.z = 310;
 			}
-			com.x = -(360-vTeste.z)*0.005f;
+			com.x = -(360-angles.z)*0.005f;
 			
 		}
 		
-		transform.localEulerAngles = vTeste;
+		transform.localEulerAngles = angles;
 		 
 		rigidbody.centerOfMass = com;
 	}
