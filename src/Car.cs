@@ -113,12 +113,10 @@ public class Car : MonoBehaviour {
 		WheelFrictionCurve wfc = blWheel.sidewaysFriction;
 		wfc.stiffness = drift;
 		
-		WheelFrictionCurve fric = wfc;
-		
-		brWheel.sidewaysFriction = fric;
-		blWheel.sidewaysFriction = fric;
-		frWheel.sidewaysFriction = fric;
-		flWheel.sidewaysFriction = fric;
+		brWheel.sidewaysFriction = wfc;
+		blWheel.sidewaysFriction = wfc;
+		frWheel.sidewaysFriction = wfc;
+		flWheel.sidewaysFriction = wfc;
 		
 		if(GM.checkPoints.Length > 0)
 		{
@@ -209,20 +207,20 @@ public class Car : MonoBehaviour {
 		accelerationMag = (velMag - lastVelMag)/Time.fixedDeltaTime;
 		lastVelMag = velMag;
 		
-		float maxVel = cVel;
+		float targetVel = cVel;
 		
 		if(ai)
 		{
-			maxVel += GM.maxVel*GM.aIVelMulti+GM.maxVel*distAcc;
+			targetVel += GM.maxVel*GM.aIVelMulti+GM.maxVel*distAcc;
 			
-			if(maxVel < 0)
+			if(targetVel < 0)
 			{
-				maxVel = 0;
+				targetVel = 0;
 			}
 		}
 		
 		sForce = Mathf.Lerp(sForce, cForce, Time.fixedDeltaTime);
-		sVel = Mathf.Lerp(sVel, maxVel, Time.fixedDeltaTime*2);
+		sVel = Mathf.Lerp(sVel, targetVel, Time.fixedDeltaTime*2);
 		
 		float fVel = 0;
 		
@@ -670,10 +668,8 @@ public class Car : MonoBehaviour {
 		WheelFrictionCurve wfc = blWheel.sidewaysFriction;
 		wfc.stiffness = powerUpEffect.descriptor.RecoverDrift();
 		
-		WheelFrictionCurve fric = wfc;
-		
-		brWheel.sidewaysFriction = fric;
-		blWheel.sidewaysFriction = fric;
+		brWheel.sidewaysFriction = wfc;
+		blWheel.sidewaysFriction = wfc;
 		
 		powerUpEffect = null;
 		
@@ -700,10 +696,8 @@ public class Car : MonoBehaviour {
 		WheelFrictionCurve wfc = blWheel.sidewaysFriction;
 		wfc.stiffness *= powerUpEffect.descriptor.SetDrift(wfc.stiffness);
 		
-		WheelFrictionCurve fric = wfc;
-		
-		brWheel.sidewaysFriction = fric;
-		blWheel.sidewaysFriction = fric;
+		brWheel.sidewaysFriction = wfc;
+		blWheel.sidewaysFriction = wfc;
 		
 		
 		powerUpEffect.StartEffect(RemoveEffect);
