@@ -60,8 +60,8 @@ public class CustomizeVehicle : MonoBehaviour {
 			{	// Se utiliza para acceder a los hijos de los pivot y ver cuales son las actuales.
 				if (AnalizePart(childs.tag,CodePart.WHL))
 				{		// Utiliza AnalizePart para ver si la parte es la que estamos buscando.
-					string[] i = childs.tag.Split('_');	// Capturamos la información del Tag.
-					OldWheels = i[0];		// Cuano la encuentra manda a guardar el Type.
+					string[] parts = childs.tag.Split('_');	// Capturamos la información del Tag.
+					OldWheels = parts[0];		// Cuano la encuentra manda a guardar el Type.
 					return;
 				}
 			}
@@ -536,8 +536,8 @@ public class CustomizeVehicle : MonoBehaviour {
 	
 	private static bool AnalizePart(string Tag, CodePart Cod)
 	{
-		string[] i = Tag.Split('-');
-		if (i[0] == Cod.ToString())
+		string[] parts = Tag.Split('-');
+		if (parts[0] == Cod.ToString())
 		{
 			return true;
 		}else{
