@@ -53,9 +53,6 @@ public class Swipe : MonoBehaviour
 		
 		objs = allChildrens.ToArray();
 
-		allChildrens.Clear();
-		allChildrens = null;
-
 		lastTournamentSelected = TournamentControl.lastTournament;
 		
 		if(lastTournamentSelected != null)
