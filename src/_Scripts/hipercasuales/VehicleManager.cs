@@ -62,13 +62,6 @@ public class VehicleManager
         GM.wheelsNames = wheels.ToArray();
         GM.charactersNames = characters.ToArray();
 
-        //Clear
-        chasis.Clear(); chasis = null;
-        escapes.Clear();escapes = null;
-        wheels.Clear(); wheels = null;
-        characters.Clear(); characters = null;
-
-        buffer = null;
         started = true;
     }
     
@@ -113,14 +106,14 @@ public class VehicleManager
         for (int index = 0; index < 5; index++)
         {
             //Get a random character
-			int ichar = Random.Range(0, possibleCharacters.Count);
-			string tchar = possibleCharacters[ichar];
-			possibleCharacters.RemoveAt(ichar);
+			int charIndex = Random.Range(0, possibleCharacters.Count);
+			string character = possibleCharacters[charIndex];
+			possibleCharacters.RemoveAt(charIndex);
 			
             //Add competitor
 			competitors.Add(
                                                                                                                                                     //| character    | position | chasis                                  | escape                                 | wheels                                  | speed  | acceleration  | turbo duration
-				VehicleProperties.Create(                                                                                                                                                                                                                                                                                                                               tchar,          i,         GM.chasisNames[Random.Range(0, GM.chasisNames.Length)],     GM.escapeNames[Random.Range(0, GM.escapeNames.Length)],      GM.wheelsNames[Random.Range(0, GM.wheelsNames.Length)],            Random.Range(amin, amax),    Random.Range(amin, amax),        Random.Range(amin, amax))
+				VehicleProperties.Create(                                                                                                                                                                                                                                                                                                                               character,      i,         GM.chasisNames[Random.Range(0, GM.chasisNames.Length)],     GM.escapeNames[Random.Range(0, GM.escapeNames.Length)],      GM.wheelsNames[Random.Range(0, GM.wheelsNames.Length)],            Random.Range(amin, amax),    Random.Range(amin, amax),        Random.Range(amin, amax))
 			);
 			
 			i++;
@@ -177,7 +170,7 @@ public class VehicleManager
 	static public void FinishTourment()
 	{
 		//Make them, keys of not overwriting the main player in the main menu
-		PlayerPrefs.SetInt("HASCOMP", (int)(0));
+		PlayerPrefs.SetInt("HASCOMP", 0);
 	}
 	
 	static public bool HasTourment()
