@@ -37,7 +37,7 @@ public class TestDirection : MonoBehaviour
             }
         }
 
-        float directPos = Vector3.Distance(transform.position, other.position);
+        float distance = Vector3.Distance(transform.position, other.position);
         switch (side)
         {
             case Side.left:
@@ -55,7 +55,7 @@ public class TestDirection : MonoBehaviour
                     Gizmos.DrawSphere(transform.position - transform.forward, 0.2f);
                 }
 
-                if (directPos < 5)
+                if (distance < 5)
                 {
                     Gizmos.DrawSphere(transform.position + transform.up, 0.3f);
                 }
@@ -68,7 +68,7 @@ public class TestDirection : MonoBehaviour
                     Gizmos.DrawSphere(transform.position + transform.forward, 0.2f);
                 }
 
-                if (directPos < 5)
+                if (distance < 5)
                 {
                     Gizmos.DrawSphere(transform.position + transform.up, 0.3f);
                 }
