@@ -29,7 +29,7 @@ public class CameraBehaviour : MonoBehaviour
 	public  AudioSource CustomSound;
 	
 	public  int MotoRotation;	
-	private int TargetSons ;
+	private int VehicleIndex ;
 	public  float MoveSpace;	
 	
 	public Transform CurrentPos; 
@@ -62,12 +62,12 @@ public class CameraBehaviour : MonoBehaviour
 		
 		iTween.MoveTo(ArrowRight, iTween.Hash("x",(ArrowRight.transform.position.x + 0.125f), "looptype", iTween.LoopType.pingPong, "time", .45f, "easetype", iTween.EaseType.easeInOutSine));
 		
-		if(TargetSons == 0)
+		if(VehicleIndex == 0)
 			ArrowLeft.renderer.enabled = false;
 		else
 			ArrowLeft.renderer.enabled = true;
 
-		if(TargetSons == (Target.childCount - 1))
+		if(VehicleIndex == (Target.childCount - 1))
 			ArrowRight.renderer.enabled = false;
 		else
 			ArrowRight.renderer.enabled = true;
@@ -224,28 +224,28 @@ public class CameraBehaviour : MonoBehaviour
 		
 		State = Phase.Sliding;
 		
-		TargetSons -= Direction;
+		VehicleIndex -= Direction;
 		
-		if(TargetSons < 0 || TargetSons >= Target.childCount)
+		if(VehicleIndex < 0 || VehicleIndex >= Target.childCount)
 		{
-			TargetSons += Direction;
+			VehicleIndex += Direction;
 			
 			State = Phase.SelectMoto;
 			
 			return;
 		}
 		
-		if(TargetSons == 0)
+		if(VehicleIndex == 0)
 			ArrowLeft.renderer.enabled = false;
 		else
 			ArrowLeft.renderer.enabled = true;
 		
-		if(TargetSons == (Target.childCount - 1))
+		if(VehicleIndex == (Target.childCount - 1))
 			ArrowRight.renderer.enabled = false;
 		else
 			ArrowRight.renderer.enabled = true;
 		
-		Vehicle = Target.GetChild(TargetSons);
+		Vehicle = Target.GetChild(VehicleIndex);
 		
 		iTween.MoveTo(Target.gameObject, iTween.Hash("z", Target.position.z + (MoveSpace * Direction), "time", .5f));
 		
