@@ -10,7 +10,7 @@ public class CustomPart : MonoBehaviour
 	public Transform MyMoto;
 	static bool initSetup = false;
 	BuyElement BuyPropieties;
-	float CurrPos;    		
+	float MinY;    		
     private Vector3 CurrentFingerPos;
     private Vector3 CurrentScale;
     Vector3[] ObjectsPosition;
@@ -38,7 +38,7 @@ public class CustomPart : MonoBehaviour
 		
 	void Awake ()
 	{
-		CurrPos = parent.position.y;
+		MinY = parent.position.y;
 		if (!initSetup)
 		{
 			initSetup = true;
@@ -66,8 +66,8 @@ public class CustomPart : MonoBehaviour
 					if (item[1].Equals(PlayerPrefs.GetString(prefName)))
 					{
 						back = child.renderer.material;
-						string chr = back.mainTexture.name;
-						switch(chr[chr.Length - 1])
+						string texName = back.mainTexture.name;
+						switch(texName[texName.Length - 1])
 						{
 							case '1': back.mainTexture = backColor[0]; break;
 							case '2': back.mainTexture = backColor[1]; break;
@@ -238,7 +238,7 @@ public class CustomPart : MonoBehaviour
 				int velocity = 5;
 				float mov = Input.GetTouch(0).deltaPosition.y * (0.01f * velocity);
 				transform.position += new Vector3(0, mov, 0);
-				float clamp = Mathf.Clamp(transform.position.y,CurrPos, YLimit);
+				float clamp = Mathf.Clamp(transform.position.y,MinY, YLimit);
 				transform.position = new Vector3(transform.position.x,clamp,transform.position.z);
 			}
 		}
@@ -253,7 +253,7 @@ public class CustomPart : MonoBehaviour
 				{
 					canPutTheItem = false;
 					CustomizeVehicle.SetPartsOriginalPos(MyMoto);
-					coll2 = coll;
+					itemToEquip = coll;
 					Invoke("equipItem", 0.1f);
 				}
 				else
@@ -267,12 +267,12 @@ public class CustomPart : MonoBehaviour
 		
 	}
 	
-	Transform coll2;
+	Transform itemToEquip;
 	
 	void equipItem ()
 	{
 		canPutTheItem = true;
-		EquipItem(coll2);
+		EquipItem(itemToEquip);
 	}
 	
 	void motoRotation (Transform moto, float rotation)
@@ -293,11 +293,11 @@ public class CustomPart : MonoBehaviour
 		string[] Param = coll.name.Split('_');
 		CustomizedPart = Param[1];
 
-		string chr;
+		string texName;
 		if (back != null)
 		{
-			chr = back.mainTexture.name;
-			switch(chr[chr.Length - 1])
+			texName = back.mainTexture.name;
+			switch(texName[texName.Length - 1])
 			{
 				case '1': back.mainTexture = backBW[0]; break;
 				case '2': back.mainTexture = backBW[1]; break;
@@ -306,8 +306,8 @@ public class CustomPart : MonoBehaviour
 		}
 		
 		back = PresentItem.renderer.material;
-		chr = back.mainTexture.name;
-		switch(chr[chr.Length - 1])
+		texName = back.mainTexture.name;
+		switch(texName[texName.Length - 1])
 		{
 			case '1': back.mainTexture = backColor[0]; break;
 			case '2': back.mainTexture = backColor[1]; break;
