@@ -157,19 +157,19 @@ public class GUIManager : MonoBehaviour
         {
             if (currentPos < oldPos)
             {
-                int nextStart = TournamentMode.AllStars;
+                int stars = TournamentMode.AllStars;
 
                 switch (oldPos)
                 {
 
                     case 0:
-                        nextStart -= 3;
+                        stars -= 3;
                         break;
                     case 1:
-                        nextStart -= 2;
+                        stars -= 2;
                         break;
                     case 2:
-                        nextStart -= 1;
+                        stars -= 1;
                         break;
 
                 }
@@ -178,25 +178,25 @@ public class GUIManager : MonoBehaviour
                 {
 
                     case 0:
-                        nextStart += 3;
+                        stars += 3;
                         break;
                     case 1:
-                        nextStart += 2;
+                        stars += 2;
                         break;
                     case 2:
-                        nextStart += 1;
+                        stars += 1;
                         break;
 
                 }
             
 
-                if (TournamentMode.AllStars < nextStart && TournamentMode.NextUnlock <= nextStart && PlayerPrefs.GetInt("Tournament unlocked: " + TournamentMode.NexUnlockName, 0) == 0)
+                if (TournamentMode.AllStars < stars && TournamentMode.NextUnlock <= stars && PlayerPrefs.GetInt("Tournament unlocked: " + TournamentMode.NexUnlockName, 0) == 0)
                 {
                     LocationText lt = LocalizationManager.GetText("torUn");
                     PopupInGame.AddMessage((lt == null?"Tournament unlocked:":lt.text).StringBreaker(30) + " " + TournamentMode.NexUnlockName);
                     PlayerPrefs.SetInt("Tournament unlocked: " + TournamentMode.NexUnlockName, 1);
                 }
-                TournamentMode.AllStars = nextStart;
+                TournamentMode.AllStars = stars;
             }
         }
         GA.API.Design.NewEvent("Torneo:Torneos:"+TournamentControl.lastTournament.name.Replace(" ", string.Empty)+":"+Application.loadedLevelName+":Pos",currentPos+1);
@@ -212,17 +212,17 @@ public class GUIManager : MonoBehaviour
 
         iTween.ColorTo(backEndGame, iTween.Hash("a",backOColor.a, "time", 1,"delay",1));
 
-        Vector3 aux = cupBack.transform.localScale;
+        Vector3 scale = cupBack.transform.localScale;
         cupBack.transform.localScale = Vector3.zero;
-        iTween.ScaleTo(cupBack, iTween.Hash("scale",aux, "time", .5f,"delay",1.5f,"easetype",iTween.EaseType.easeOutBack));
+        iTween.ScaleTo(cupBack, iTween.Hash("scale",scale, "time", .5f,"delay",1.5f,"easetype",iTween.EaseType.easeOutBack));
 
-        aux = time.transform.localScale;
+        scale = time.transform.localScale;
         time.transform.localScale = Vector3.zero;
-        iTween.ScaleTo(time.gameObject, iTween.Hash("scale",aux, "time", .2f,"delay",2,"easetype",iTween.EaseType.easeOutBack));
+        iTween.ScaleTo(time.gameObject, iTween.Hash("scale",scale, "time", .2f,"delay",2,"easetype",iTween.EaseType.easeOutBack));
         
-        aux = coinsStart.transform.localScale;
+        scale = coinsStart.transform.localScale;
         coinsStart.transform.localScale = Vector3.zero;
-        iTween.ScaleTo(coinsStart.gameObject, iTween.Hash("scale",aux, "time", .15f,"delay",2, "easetype", iTween.EaseType.easeOutBack));
+        iTween.ScaleTo(coinsStart.gameObject, iTween.Hash("scale",scale, "time", .15f,"delay",2, "easetype", iTween.EaseType.easeOutBack));
 
 
         positions.enabled = false;
@@ -344,23 +344,23 @@ public class GUIManager : MonoBehaviour
 
         if (plusMoney > 0)
         {
-            float time = 4;
+            float delay = 4;
 
             switch (currentPos)
             {
 
                 case 0:
-                    time = 3;
+                    delay = 3;
                     break;
                 case 1:
-                    time = 2;
+                    delay = 2;
                     break;
                 case 2:
-                    time = 1.5f;
+                    delay = 1.5f;
                     break;
 
             }
-            StartCoroutine(PlusAnim(plusMoney, time));
+            StartCoroutine(PlusAnim(plusMoney, delay));
         }
         if (currentPos < oldPos && GM.tournamentProperties != null)
         {
@@ -378,9 +378,9 @@ public class GUIManager : MonoBehaviour
 
     }
 
-    IEnumerator ShowCup(float time)
+    IEnumerator ShowCup(float delay)
     {
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(delay);
 
         positions.material.mainTexture = cup;
         iTween.PunchScale(positions.gameObject, iTween.Hash("amount", Vector3.one * 2));
@@ -392,7 +392,7 @@ public class GUIManager : MonoBehaviour
         trailer.SetActive(true);
     }
 
-    IEnumerator PlusAnim(int plus, float time)
+    IEnumerator PlusAnim(int plus, float delay)
     {
 
         int money = Money.GameMoney;
@@ -400,7 +400,7 @@ public class GUIManager : MonoBehaviour
         Money.GameMoney += plus;
         PlayerPrefs.SetInt("Money", Money.GameMoney);
 
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(delay);
 
         AnimIntText coinCount = coinsStart.GetComponent<AnimIntText>();
         coinCount.Animate(money, money + plus, 1);
