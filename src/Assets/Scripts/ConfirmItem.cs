@@ -17,13 +17,13 @@ public class ConfirmItem : MonoBehaviour
 	
 	void OnEnable ()
 	{
-		Vector3 aux = gameObject.transform.localScale;
+		Vector3 scale = gameObject.transform.localScale;
 		gameObject.transform.localScale = Vector3.zero;
 		
 		iTween.ColorTo(gameObject, iTween.Hash("a", 1,
 											  "time", 0.25f));
 		
-		iTween.ScaleTo(gameObject, iTween.Hash("scale", aux,"islocal",true,
+		iTween.ScaleTo(gameObject, iTween.Hash("scale", scale,"islocal",true,
 											  "easetype",iTween.EaseType.easeOutBack, 
 											  "time", 0.25f));
 	}
