@@ -142,22 +142,22 @@ public class ConfigManager : MonoBehaviour
         PlayerPrefs.SetInt("ShowTutorial", nextValue);
         
         Vector3 position;
-        Color color1, color2;
+        Color onTextColor, offTextColor;
         if (nextValue == 0)
 		{
-			color1 = normalColor;
-			color2 = selectedColor;
+			onTextColor = normalColor;
+			offTextColor = selectedColor;
 			position = handlerA.position;
 		}
 		else
 		{
-			color1 = selectedColor;
-			color2 = normalColor;
+			onTextColor = selectedColor;
+			offTextColor = normalColor;
 			position = handlerB.position;
 		}
 		
 		iTween.MoveTo(handler, position, 0.2f);
-		iTween.ColorTo(textOn, color1, 0.2f);
-		iTween.ColorTo(textOff, color2, 0.2f);
+		iTween.ColorTo(textOn, onTextColor, 0.2f);
+		iTween.ColorTo(textOff, offTextColor, 0.2f);
 	}
 }
