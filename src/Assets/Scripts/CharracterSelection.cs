@@ -32,7 +32,7 @@ public class CharracterSelection : MonoBehaviour
 			{
 				Transform priceBox = inChild.FindChild("PriceBoxChar");
 				
-				CharDef tmp = new CharDef
+				CharDef charDef = new CharDef
 			    {
 					name = data[1],
 					locked = PlayerPrefs.GetInt(data[1],0) != 1,
@@ -40,13 +40,13 @@ public class CharracterSelection : MonoBehaviour
 			        price = priceBox.FindChild("PriceTextChar").GetComponent<TextMesh>().text,
 				};
 				
-				if(!tmp.locked)
+				if(!charDef.locked)
 				{
 					priceBox.gameObject.SetActive(false);
-					if(tmp.name.Equals(RaceCharracterSelection.CharracterName)) SelectCharacter(inChild.renderer);
+					if(charDef.name.Equals(RaceCharracterSelection.CharracterName)) SelectCharacter(inChild.renderer);
 				}
 				
-				chars.Add(inChild.collider,tmp);
+				chars.Add(inChild.collider,charDef);
 			}
 		}
 	}
