@@ -119,8 +119,8 @@ public class BuyElement : MonoBehaviour {
 				string[] split = CustomPart.PresentItem.name.Split('_');
 				child.renderer.material.mainTexture = Resources.Load("Items/"+split[1],typeof(Texture2D)) as Texture2D;
 				child.renderer.material.shader = CustomPart.PresentItem.renderer.material.shader;
-				Texture text = child.renderer.material.mainTexture;
-				child.localScale = new Vector3(child.localScale.x, (float)text.height/text.width * child.localScale.x, 1);
+				Texture texture = child.renderer.material.mainTexture;
+				child.localScale = new Vector3(child.localScale.x, (float)texture.height/texture.width * child.localScale.x, 1);
 			}
 		}
 		partName = CustomPart.PresentItem.name.Split('_')[2];
