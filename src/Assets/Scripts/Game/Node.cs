@@ -41,7 +41,7 @@ public class Node
 	}
 	
 	/// <summary> Distancia (en unidades, no al cuadrado) recorriendo los nodos desde from hasta end por el camino más corto. </summary>
-	public static float CalculateSQRDistanceToEnd( Node from, Node end )
+	public static float CalculateDistanceToEnd( Node from, Node end )
 	{
 		Dictionary<Node, float> dist = new Dictionary<Node, float>();
 		List<Node> open = new List<Node>();

@@ -68,8 +68,6 @@ public class RaceRanking : MonoBehaviour
 			list.Sort( ( Collider x, Collider y ) => string.CompareOrdinal( x.name, y.name ) );
 			
 			checkPoints = list.ToArray();
-			
-			list = null;
 		}
 		
 		// calcular los checkpoints de los atajos
@@ -83,8 +81,6 @@ public class RaceRanking : MonoBehaviour
 			list.Sort( ( Collider x, Collider y ) => string.CompareOrdinal( x.name, y.name ) );
 			
 			shortcut.checkPoints = list.ToArray();
-			
-			list = null;
 		}
 		
 		
@@ -132,7 +128,7 @@ public class RaceRanking : MonoBehaviour
 		
 		foreach( Node node in nodes )
 		{
-			nodeDist.Add( node.node, Node.CalculateSQRDistanceToEnd( node, endNode ) );
+			nodeDist.Add( node.node, Node.CalculateDistanceToEnd( node, endNode ) );
 		}
 
 		circuitDistance = nodeDist[ nodes[ 0 ].node ];
@@ -220,7 +216,7 @@ public class RaceRanking : MonoBehaviour
 			Node closestNode = nodesDic[ car.lastCollider ].GetClosestNode( car.transform.position );
 			car.distToEnd = nodeDist[ closestNode.node ] + Vector3.Distance( car.transform.position, closestNode.node.transform.position );
 
-			if( (bool)car.AI )
+			if( car.AI )
 			{
 				numAI++;
 				aIDist += car.distAcc = circuitDistance - car.distToEnd + circuitDistance * car.lap;
@@ -234,7 +230,7 @@ public class RaceRanking : MonoBehaviour
 
 		foreach( Car car in cars )
 		{
-			if( (bool)car.AI )
+			if( car.AI )
 				car.distAcc = Mathf.Clamp( ( aIDist - car.distAcc ) * 0.005f, -0.3f, 0.1f );
 		}
 		
