@@ -114,13 +114,13 @@ public class LoadVehicle : MonoBehaviour {
 
 		if( _Animation )
 		{
-			GameObject[] rr = new GameObject[ 5 ] { FindThisPart( "ESC" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent ) , FindThisPart( "motor", Parent) };
+			GameObject[] parts = new GameObject[ 5 ] { FindThisPart( "ESC" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent ) , FindThisPart( "motor", Parent) };
 
-			iTween.PunchPosition( rr[ 0 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
-			iTween.PunchPosition( rr[ 1 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
-			iTween.PunchPosition( rr[ 2 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
-			iTween.PunchPosition( rr[ 3 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
-			iTween.PunchPosition( rr[ 4 ] , iTween.Hash( "y" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
+			iTween.PunchPosition( parts[ 0 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
+			iTween.PunchPosition( parts[ 1 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
+			iTween.PunchPosition( parts[ 2 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
+			iTween.PunchPosition( parts[ 3 ] , iTween.Hash( "z" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
+			iTween.PunchPosition( parts[ 4 ] , iTween.Hash( "y" , -0.1f , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
 
 			iTween.PunchRotation( FindThisPart( "pivot_rueda_DI" , Parent ).transform.GetChild(0).gameObject , iTween.Hash( "y" , 10 , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
 			iTween.PunchRotation( FindThisPart( "pivot_rueda_DR" , Parent ).transform.GetChild(0).gameObject , iTween.Hash( "y" , 10 , "islocal" , true , "time" , 0.75f , "delay" , 0.1f ) );
@@ -168,12 +168,12 @@ public class LoadVehicle : MonoBehaviour {
 
 		if( _Animation )
 		{
-			GameObject[] rr = new GameObject[ 4 ] { FindThisPart( "CHS" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent) };
+			GameObject[] parts = new GameObject[ 4 ] { FindThisPart( "CHS" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent) };
 
-			iTween.PunchPosition( rr[ 0 ] , iTween.Hash( "y" , 0.1f , "islocal" , true , "time" , 0.75f ) );
-			iTween.PunchPosition( rr[ 1 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
-			iTween.PunchPosition( rr[ 2 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
-			iTween.PunchPosition( rr[ 3 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
+			iTween.PunchPosition( parts[ 0 ] , iTween.Hash( "y" , 0.1f , "islocal" , true , "time" , 0.75f ) );
+			iTween.PunchPosition( parts[ 1 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
+			iTween.PunchPosition( parts[ 2 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
+			iTween.PunchPosition( parts[ 3 ] , iTween.Hash( "z" , 0.1f , "islocal" , true , "time" , 0.75f ) );
 
 			iTween.PunchRotation( FindThisPart( "pivot_rueda_DI" , Parent ).transform.GetChild(0).gameObject , iTween.Hash( "y" , 45 , "islocal" , true , "time" , 0.75f ) );
 			iTween.PunchRotation( FindThisPart( "pivot_rueda_DR" , Parent ).transform.GetChild(0).gameObject , iTween.Hash( "y" , 45 , "islocal" , true , "time" , 0.75f ) );
@@ -285,13 +285,13 @@ public class LoadVehicle : MonoBehaviour {
 
 		if( _Animation )
 		{
-			GameObject[] rr = new GameObject[ 5 ] { FindThisPart( "CHS" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent ) , FindThisPart( "ESC" , Parent ) };
+			GameObject[] parts = new GameObject[ 5 ] { FindThisPart( "CHS" , Parent ) , FindThisPart( "Armason" , Parent ) , FindThisPart( "amortiguadores" , Parent ) , FindThisPart( "manubrio" , Parent ) , FindThisPart( "ESC" , Parent ) };
 
-			iTween.PunchPosition( rr[ 0 ] , iTween.Hash( "y" , 0.25f , "islocal" , true , "time" , 1.5f ) );
-			iTween.PunchPosition( rr[ 1 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
-			iTween.PunchPosition( rr[ 2 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
-			iTween.PunchPosition( rr[ 3 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
-			iTween.PunchPosition( rr[ 4 ] , iTween.Hash( "y" , 0.25f , "islocal" , true , "time" , 1.5f ) );
+			iTween.PunchPosition( parts[ 0 ] , iTween.Hash( "y" , 0.25f , "islocal" , true , "time" , 1.5f ) );
+			iTween.PunchPosition( parts[ 1 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
+			iTween.PunchPosition( parts[ 2 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
+			iTween.PunchPosition( parts[ 3 ] , iTween.Hash( "z" , 0.25f , "islocal" , true , "time" , 1.5f ) );
+			iTween.PunchPosition( parts[ 4 ] , iTween.Hash( "y" , 0.25f , "islocal" , true , "time" , 1.5f ) );
 		}
 	}
 
