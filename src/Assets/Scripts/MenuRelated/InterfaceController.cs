@@ -337,10 +337,10 @@ public class InterfaceController : MonoBehaviour
 				}	
 				else
 				{
-					foreach (Transform Galick in Item)
+					foreach (Transform Child in Item)
 					{
-						Galick.renderer.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-						iTween.ColorTo(Galick.gameObject, iTween.Hash("a", 1, "time", 0.25f));
+						Child.renderer.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+						iTween.ColorTo(Child.gameObject, iTween.Hash("a", 1, "time", 0.25f));
 					}
 				}
 			}
@@ -357,10 +357,10 @@ public class InterfaceController : MonoBehaviour
 				}	
 				else
 				{
-					foreach (Transform Galick in Item)
+					foreach (Transform Child in Item)
 					{
-						Galick.renderer.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-						iTween.ColorTo(Galick.gameObject, iTween.Hash("a", 0, "time", 0.25f));
+						Child.renderer.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+						iTween.ColorTo(Child.gameObject, iTween.Hash("a", 0, "time", 0.25f));
 					}
 				}
 			}
