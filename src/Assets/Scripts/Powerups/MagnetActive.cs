@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MagnetActive : PowerUpActive
 {
-    Transform tar;
+    Transform target;
     Car c;
 
     public override void InitPowerUp(Car car)
@@ -20,7 +20,7 @@ public class MagnetActive : PowerUpActive
         descriptor.time = 10.0f;
         if (car == GM.mainCar && !car.finishedRace && GM.ActivatePowerUpEffect != null)
             GM.ActivatePowerUpEffect(4);
-        tar = car.transform;
+        target = car.transform;
         c.AddPowerUpEffect(this);
     }
 
@@ -50,10 +50,10 @@ public class MagnetActive : PowerUpActive
 
     void Update()
     {
-        if (tar != null)
+        if (target != null)
         {
-            transform.position = tar.position;
-            transform.rotation = Quaternion.Lerp(transform.rotation, tar.rotation, Time.deltaTime);
+            transform.position = target.position;
+            transform.rotation = Quaternion.Lerp(transform.rotation, target.rotation, Time.deltaTime);
         }
         foreach (Transform c in transform)
         {

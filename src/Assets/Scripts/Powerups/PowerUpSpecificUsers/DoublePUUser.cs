@@ -13,8 +13,8 @@ public class DoublePUUser : PowerUpUser
     public override void Release()
     {
         GameObject go = Instantiate(release) as GameObject;
-        DoubleActive ia = go.GetComponent<DoubleActive>();
-        ia.InitPowerUp(p);
+        DoubleActive da = go.GetComponent<DoubleActive>();
+        da.InitPowerUp(p);
         Destroy(gameObject);
     }
 }

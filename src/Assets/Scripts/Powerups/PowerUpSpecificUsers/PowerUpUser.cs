@@ -3,7 +3,7 @@ using System.Collections;
 
 public class PowerUpUser : MonoBehaviour
 {
-    bool rel;
+    bool canRelease;
     protected int releaseDirection;
 
     public static PowerUpUser Create(int index, Transform parent, Vector3 offset)
@@ -42,7 +42,7 @@ public class PowerUpUser : MonoBehaviour
             if (c.renderer != null)
                 c.renderer.enabled = true;
 
-        rel = true;
+        canRelease = true;
     }
 
     protected virtual void Attach(Transform parent, Vector3 offset)
@@ -63,6 +63,6 @@ public class PowerUpUser : MonoBehaviour
         Destroy(gameObject);
     }
 
-    public bool CanRelease { get { return rel; } set { rel = value; } }
+    public bool CanRelease { get { return canRelease; } set { canRelease = value; } }
     public int ReleaseDirection { get { return releaseDirection; } }
 }

@@ -14,14 +14,14 @@ public class TomatoPUUser : PowerUpUser
     public override void Release()
     {
         RaycastHit hit;
-        Vector3 h = transform.position;
+        Vector3 pos = transform.position;
         Quaternion rot = transform.rotation;
         if (Physics.Raycast(transform.position + Vector3.up * 5, Vector3.down, out hit, 10, 1 << 9))
         {
-            h = hit.point + Vector3.up;
+            pos = hit.point + Vector3.up;
             rot = Quaternion.FromToRotation(Vector3.up, hit.normal);
         }
-        Instantiate(release, h + Vector3.up * 0.75f, rot);
+        Instantiate(release, pos + Vector3.up * 0.75f, rot);
         Destroy(gameObject);
     }
 }

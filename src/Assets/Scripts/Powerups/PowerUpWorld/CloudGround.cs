@@ -19,8 +19,8 @@ public class CloudGround : PowerUpGround
     {
         GameObject pu = Instantiate(activate, transform.position, transform.rotation) as GameObject;
         Destroy(gameObject, 5);
-        CloudActive aa = pu.GetComponent<CloudActive>();
-        aa.InitPowerUp(car);
+        CloudActive cloud = pu.GetComponent<CloudActive>();
+        cloud.InitPowerUp(car);
         collider.enabled = false;
         rigidbody.isKinematic = true;
         foreach (Transform c in transform)
@@ -29,6 +29,6 @@ public class CloudGround : PowerUpGround
             c.rigidbody.isKinematic = false;
             c.rigidbody.AddExplosionForce(200.0f, transform.position, 10.0f);
         }
-        return aa;
+        return cloud;
     }
 }
