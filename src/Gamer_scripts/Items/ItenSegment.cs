@@ -36,14 +36,14 @@ public class ItenSegment : MonoBehaviour
 
         foreach (ItenSegmentDefinition.Pair p in def.grid)
         {
-            if (p.t == null) continue;
+            if (p.item == null) continue;
 
-            GameObject obj = Instantiate(p.t.gameObject) as GameObject;
+            GameObject obj = Instantiate(p.item.gameObject) as GameObject;
             obj.transform.parent = transform;
             Vector3 ang = obj.transform.eulerAngles;
             ang.y = transform.eulerAngles.y + 90;
             obj.transform.eulerAngles = ang;
-            obj.transform.localPosition = grid[p.l, p.s];
+            obj.transform.localPosition = grid[p.line, p.segment];
             objs.Add(obj);
         }
 	}

@@ -4,15 +4,15 @@ public class ItenSegmentDefinition : MonoBehaviour
 {
     public class Pair
     {
-        public Vector3 p;
-        public Transform t;
-        public int l, s;
+        public Vector3 position;
+        public Transform item;
+        public int line, segment;
         public Pair(Vector3 position, Transform trans, int line, int segment)
         {
-            p = position;
-            t = trans;
-            l = line;
-            s = segment;
+            this.position = position;
+            item = trans;
+            this.line = line;
+            this.segment = segment;
         }
     }
     public Pair[,] grid;
@@ -24,8 +24,8 @@ public class ItenSegmentDefinition : MonoBehaviour
 
         grid = new Pair[LINES, SEGMENTS];
 
-        float x = ((float)LINES * 0.5f) - 0.5f;
-        float z = ((float)SEGMENTS * 0.5f) - 0.5f;
+        float x = (LINES * 0.5f) - 0.5f;
+        float z = (SEGMENTS * 0.5f) - 0.5f;
 
         for (int i = 0; i < SEGMENTS; i++)
         {
@@ -38,19 +38,19 @@ public class ItenSegmentDefinition : MonoBehaviour
         foreach (Transform tr in transform)
         {
             float dist = float.MaxValue;
-            Pair pi = null;
+            Pair closest = null;
             foreach (Pair pr in grid)
             {
-                float aux = Vector3.Distance(pr.p, tr.localPosition);
+                float aux = Vector3.Distance(pr.position, tr.localPosition);
                 if (aux < dist)
                 {
                     dist = aux;
-                    pi = pr;
+                    closest = pr;
                 }
             }
 
-            if (pi == null) continue;
-            pi.t = tr;
+            if (closest == null) continue;
+            closest.item = tr;
         }
     }
 }
