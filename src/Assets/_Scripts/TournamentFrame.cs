@@ -13,19 +13,19 @@ public class TournamentFrame : MonoBehaviour {
 
         public static bool cantSelect = false;
 
-        Texture imag;
-        string nameL;
+        Texture image;
+        string levelName;
         Vector3 positionScale;
 
         public void Configure(string levelName, Texture outFrame, Texture[] positions) {
             Unload();
             if (positionScale == Vector3.zero) positionScale = position.transform.localScale;
             position.transform.localScale = positionScale;
-            imag = Resources.Load("Textures/Levels/" + levelName, typeof(Texture)) as Texture;
-            nameL = levelName;
-            string path = TournamentControl.lastTournament.name + nameL + "P";
+            image = Resources.Load("Textures/Levels/" + levelName, typeof(Texture)) as Texture;
+            this.levelName = levelName;
+            string path = TournamentControl.lastTournament.name + levelName + "P";
             if (PlayerPrefs.HasKey(path)) {
-                int p = (int)Mathf.Clamp(PlayerPrefs.GetInt(path, 5), 0, positions.Length - 1);
+                int p = Mathf.Clamp(PlayerPrefs.GetInt(path, 5), 0, positions.Length - 1);
                 position.material.mainTexture = positions[p];
                 position.enabled = true;
 
@@ -59,12 +59,12 @@ public class TournamentFrame : MonoBehaviour {
                 star3.enabled = false;
             }
 
-            if (imag == null) {
+            if (image == null) {
                 frame.material.mainTexture = outFrame;
                 buttonFrame.onClick = null;
                 buttonFrame.block = true;
             } else {
-                frame.material.mainTexture = imag;
+                frame.material.mainTexture = image;
                 buttonFrame.onClick = OnClick;
                 buttonFrame.block = false;
             }
@@ -77,12 +77,12 @@ public class TournamentFrame : MonoBehaviour {
             iTween.PunchScale(frame.transform.parent.gameObject, iTween.Hash("x", 1, "y", 1, "islocal", true));
             PlaySound.Play("ButtonGeneric");
             
-            frame.transform.parent.parent.GetComponent<TournamentFrame>().WaitLoadLevel(nameL);
+            frame.transform.parent.parent.GetComponent<TournamentFrame>().WaitLoadLevel(levelName);
         }
 
         public void Unload() {
             frame.material.mainTexture = null;
-            if (imag != null) Resources.UnloadAsset(imag);
+            if (image != null) Resources.UnloadAsset(image);
         }
     }
 
