@@ -59,7 +59,7 @@ public class TournamentMode : MonoBehaviour {
     // Retur the number of stars globaly player
     public int GetAllStars()
     {
-        int sStars = 0;
+        int stars = 0;
         foreach (TournamentMode.TournamentDesc tour in tournaments)
         {
             string tourName = tour.name;
@@ -71,20 +71,20 @@ public class TournamentMode : MonoBehaviour {
                     switch (PlayerPrefs.GetInt(path))
                     {
                         case 0:
-                            sStars += 3;
+                            stars += 3;
                             break;
                         case 1:
-                            sStars += 2;
+                            stars += 2;
                             break;
                         case 2:
-                            sStars += 1;
+                            stars += 1;
                             break;
                     }
                 }
 
             }
         }
-        AllStars = sStars;
+        AllStars = stars;
         return AllStars;
     }
 
@@ -130,7 +130,7 @@ public class TournamentMode : MonoBehaviour {
         list.Sort((x, y) => string.CompareOrdinal(x.name, y.name));
 
 
-        int totalCir = 0;
+        int circuitsWithStars = 0;
         int totalCircuits = 0;
         NextUnlock = 1000;
 
@@ -167,15 +167,15 @@ public class TournamentMode : MonoBehaviour {
                         case 0:
                         case 1:
                         case 2:
-                            totalCir++;
+                            circuitsWithStars++;
                             break;
                     }
                 }
             }
         }
 
-        if (PlayerPrefs.GetInt("TUN", 0) != totalCir) {
-            PlayerPrefs.SetInt("TUN", totalCir);
+        if (PlayerPrefs.GetInt("TUN", 0) != circuitsWithStars) {
+            PlayerPrefs.SetInt("TUN", circuitsWithStars);
         }
 	}
 }
