@@ -15,13 +15,13 @@ public class PopUpBasic : MonoBehaviour {
 	public GameObject popUpAnchor;
 	
 	private Vector3 oScale;
-	private float a = 0, time = 1.5f;
+	private float backAlpha = 0, time = 1.5f;
 	
 	public void SetUp () {
 		IM.ShowPopUp += Show;
 		iconNoMoney.enabled = false; iconOK.enabled = false;
 		oScale = popUpAnchor.transform.localScale;
-		a = back.renderer.material.color.a;
+		backAlpha = back.renderer.material.color.a;
 	}
 	
 	private void OnEnable () {
@@ -63,10 +63,10 @@ public class PopUpBasic : MonoBehaviour {
 		popUpAnchor.transform.localScale = Vector3.zero;
 		iTween.ScaleTo(popUpAnchor, iTween.Hash("scale", oScale, "time", 0.5f, "easetype", iTween.EaseType.spring));
 		
-		Color _cW = back.renderer.material.color;
-		_cW.a = 0;
-		back.renderer.material.color = _cW;
-		iTween.ColorTo(back, iTween.Hash("a", a, "time", 0.75f));
+		Color color = back.renderer.material.color;
+		color.a = 0;
+		back.renderer.material.color = color;
+		iTween.ColorTo(back, iTween.Hash("a", backAlpha, "time", 0.75f));
 	}
 	
 	private void Hide () {
