@@ -3,9 +3,9 @@ using UnityEngine;
 public class RaceCharracterSelection : MonoBehaviour {
 	public static string CharracterName;
 	
-	public static void SaveCharracter (GameObject CharName) {
-		string[] _Chara = CharName.name.Split(new char[1] {'_'});
-		CharracterName = _Chara[1];
+	public static void SaveCharracter (GameObject character) {
+		string[] parts = character.name.Split(new char[1] {'_'});
+		CharracterName = parts[1];
 		PlayerPrefs.SetString("SelectedChar", CharracterName);
 		GA.API.Design.NewEvent("Torneo:Personajes:" + CharracterName);
 	}
@@ -20,13 +20,13 @@ public class RaceCharracterSelection : MonoBehaviour {
 		Transform MasterPivot = Moto.FindChild("pivot_master");
 		Transform CharPivot = newChara.transform.FindChild("MasterPivot");
 		
-		GameObject ToHorizon = Instantiate(new GameObject("Charracter_" + CharracterName), CharPivot.position, CharPivot.rotation) as GameObject;
+		GameObject father = Instantiate(new GameObject("Charracter_" + CharracterName), CharPivot.position, CharPivot.rotation) as GameObject;
 		
-		newChara.transform.parent = ToHorizon.transform;
-		ToHorizon.transform.parent = Moto;
-		ToHorizon.transform.localPosition = MasterPivot.localPosition;
-		ToHorizon.transform.localScale /= 2;
-		ToHorizon.transform.localEulerAngles = new Vector3(270, 90, 0);
+		newChara.transform.parent = father.transform;
+		father.transform.parent = Moto;
+		father.transform.localPosition = MasterPivot.localPosition;
+		father.transform.localScale /= 2;
+		father.transform.localEulerAngles = new Vector3(270, 90, 0);
 		return newChara.animation;
 	}
 }
