@@ -3,13 +3,13 @@ using UnityEngine;
 public class PositionCounterImg : MonoBehaviour {
 	private string positions;
 	private int lastPos = -1;
-	private Texture[] pos;
+	private Texture[] images;
     private Vector3 oScale;
 
 	// Use this for initialization
 	void Start () 
 	{
-        pos = GM.positionImages;
+        images = GM.positionImages;
         oScale = transform.localScale;
     }
 	
@@ -20,8 +20,8 @@ public class PositionCounterImg : MonoBehaviour {
 
 		if(this.lastPos != i)
 		{
-            int j = Mathf.Clamp(this.lastPos = i, 0, pos.Length - 1);
-            renderer.material.mainTexture = pos[j];
+            int j = Mathf.Clamp(this.lastPos = i, 0, images.Length - 1);
+            renderer.material.mainTexture = images[j];
 
 			iTween.Stop(gameObject);
             transform.localScale = oScale;

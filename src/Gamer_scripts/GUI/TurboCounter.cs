@@ -5,7 +5,7 @@ using System.Collections;
 public class TurboCounter : MonoBehaviour 
 {
 	private TextMesh text;
-	private Car c;
+	private Car car;
 
 	private int lastTurbo = -1;
 	// Use this for initialization
@@ -16,15 +16,15 @@ public class TurboCounter : MonoBehaviour
 
 	void Start()
 	{
-		this.c = GM.mainCar;
+		this.car = GM.mainCar;
 	}
 	
 	// Update is called once per frame
 	void Update () 
 	{
-		if(this.c.turbos != this.lastTurbo)
+		if(this.car.turbos != this.lastTurbo)
 		{
-			this.lastTurbo = this.c.turbos;
+			this.lastTurbo = this.car.turbos;
 			StopAllCoroutines ();
 			StartCoroutine(this.WaitEndAnim());
 		}
