@@ -30,8 +30,6 @@ public class ShuffleAnimation : MonoBehaviour
 		foreach(Transform t in right)
 			l.Add(t.renderer);
 		list = l.ToArray();
-		l.Clear();
-		l = null;
         camRight.SetActive(false);
         camLeft.SetActive(false);
 	}
