@@ -25,8 +25,8 @@ public class TomatoGround : PowerUpGround
 		
 		Destroy(gameObject, 5.0f);
 		
-		TomatoActive ia = go.GetComponent<TomatoActive>();
-		ia.InitPowerUp(car);
+		TomatoActive active = go.GetComponent<TomatoActive>();
+		active.InitPowerUp(car);
 		
 		collider.enabled = false;
 		rigidbody.isKinematic = true;
@@ -41,6 +41,6 @@ public class TomatoGround : PowerUpGround
 		audio.clip = bangSound;
 		audio.Play();
 		
-		return ia;
+		return active;
 	}
 }

@@ -36,11 +36,11 @@ public class WaterGround : PowerUpGround
 		renderer.enabled = false;
 		collider.enabled = false;
 		
-		WaterActive ia = go.GetComponent<WaterActive>();
-		ia.InitPowerUp(car);
+		WaterActive active = go.GetComponent<WaterActive>();
+		active.InitPowerUp(car);
 		
 		audio.Play();
 		
-		return ia;
+		return active;
 	}	
 }
