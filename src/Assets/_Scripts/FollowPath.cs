@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FollowPath : MonoBehaviour
 {
-	private float mag;
+	private float offset;
 	private float height;
 	private Vector3[] path;
 	private int length;
@@ -36,7 +36,7 @@ public class FollowPath : MonoBehaviour
 				closestIndex = i;
 			}
 		}
-		mag = Vector3.Distance(pos, closestPoint);
+		offset = Vector3.Distance(pos, closestPoint);
 		CalculateNext();
 		while(Vector3.Distance(transform.position, dest) < 2.0f)
 			CalculateNext();
@@ -52,7 +52,7 @@ public class FollowPath : MonoBehaviour
 		Vector3 cross = Vector3.Cross(p1 + Vector3.up - p1, path[next] - p1);
 		cross /= cross.magnitude;
 		cross *= Mathf.Sign(Vector3.Dot(cross, transform.position - p1));
-		Vector3 curr = p1 + cross * mag;
+		Vector3 curr = p1 + cross * offset;
 
 		RaycastHit hit;		
 		if(!Physics.Raycast(curr + Vector3.up * 0.5f, Vector3.down, out hit, 10, 1<<9))

@@ -85,9 +85,9 @@ public class GM
 		SetCamera += SetCamIndex;
 	}
 	
-	private static void SetIsTouching(bool t)
+	private static void SetIsTouching(bool touching)
 	{
-		touchingWheel = t;
+		touchingWheel = touching;
 	}
 	
 	public static bool IsTouchingWheel
@@ -98,9 +98,9 @@ public class GM
 		}
 	}
 	
-	private static void SetCamIndex(int t)
+	private static void SetCamIndex(int index)
 	{
-		camIndex = t;
+		camIndex = index;
 	}
 	
 	public static int GetCamIndex

@@ -6,7 +6,7 @@ public class PowerUpAnim : MonoBehaviour
 	public float speedHover = 180;
 	public float height = 0.5f;
 	
-	private float count = 0;
+	private float angle = 0;
 	private Vector3 oPos;
 	
 	void Start()
@@ -19,9 +19,9 @@ public class PowerUpAnim : MonoBehaviour
 		if(renderer.isVisible)
 		{
 			transform.Rotate(Vector3.up * speedRotation * Time.deltaTime, Space.World);
-			transform.position = oPos + Vector3.up * Mathf.Cos(count * Mathf.Deg2Rad) * height
+			transform.position = oPos + Vector3.up * Mathf.Cos(angle * Mathf.Deg2Rad) * height
 				+ Vector3.up * height;
-			count += speedHover * Time.deltaTime;
+			angle += speedHover * Time.deltaTime;
 		}
 	}
 }
