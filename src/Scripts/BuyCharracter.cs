@@ -23,24 +23,24 @@ public class BuyCharracter : MonoBehaviour
         inst = this;
 
         //Scale
-        Vector3 cup = transform.localScale;
+        Vector3 scale = transform.localScale;
 
         //If true, we have a 4:3 format
         if (Screen.height < Screen.width)
         {
             float desiredRatio = 0.6666667f;
             float currentRatio = (float)Screen.height / (float)Screen.width;
-            cup.x *= currentRatio / desiredRatio;
+            scale.x *= currentRatio / desiredRatio;
         }
         else
         {
             float desiredRatio = 0.75f;
             float currentRatio = (float)Screen.width / (float)Screen.height;
 
-            cup.x *= desiredRatio / currentRatio;
+            scale.x *= desiredRatio / currentRatio;
         }
 
-        transform.localScale = cup;
+        transform.localScale = scale;
 
     }
 
@@ -52,13 +52,13 @@ public class BuyCharracter : MonoBehaviour
 
 		CatchAllValues();
 
-        Vector3 vec3Effects = transform.localScale;
+        Vector3 scale = transform.localScale;
 
 		transform.localScale = Vector3.zero;
 		iTween.ColorTo(this.gameObject, iTween.Hash("a", 1, "time", 0.25f));
 		iTween.Stop(this.transform.FindChild("BG").gameObject);
 		iTween.ColorTo(this.transform.FindChild("BG").gameObject, iTween.Hash("a", 0.5f, "time", 0.25f));
-		iTween.ScaleTo(this.gameObject, iTween.Hash("scale", vec3Effects, "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.25f));
+		iTween.ScaleTo(this.gameObject, iTween.Hash("scale", scale, "islocal", true, "easetype", iTween.EaseType.spring, "time", 0.25f));
 		CanInteractuate = true;
 		GA.API.Design.NewEvent("Torneo:Personajes:" + PlayerPrefs.GetString("SelectedChar", "Jake") + ":AbrioCompra");
 	}
@@ -95,9 +95,8 @@ public class BuyCharracter : MonoBehaviour
                 Texture content = Resources.Load("Textures/CharactersInterface/" + CharSelect.lastChar.name + "_3",typeof(Texture)) as Texture;
                 child.renderer.material.mainTexture = content;
 
-                Texture ammm = content;
                 
-				child.localScale = new Vector3(child.localScale.x, ((float) ammm.height/(float)ammm.width)*child.localScale.x, 1);
+				child.localScale = new Vector3(child.localScale.x, ((float) content.height/(float)content.width)*child.localScale.x, 1);
 			}
 		}
 	}
