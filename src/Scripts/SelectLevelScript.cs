@@ -86,8 +86,8 @@ public class SelectLevelScript : MonoBehaviour {
 	    if (Input.GetMouseButtonDown(0))
         {
             RaycastHit Impact;
-            Ray BadBoyRay = SlideCam.ScreenPointToRay(Input.mousePosition);
-            if (Physics.Raycast (BadBoyRay, out Impact, 30f)){
+            Ray ray = SlideCam.ScreenPointToRay(Input.mousePosition);
+            if (Physics.Raycast (ray, out Impact, 30f)){
 				if(Impact.collider == collider){
 					CurrentFingerPos = Input.mousePosition;
 					IsSlide = true;
@@ -104,10 +104,10 @@ public class SelectLevelScript : MonoBehaviour {
 			IsSlide = false;
 
 			Vector3 CurrentMousePos = Input.mousePosition;
-			Vector3 CurrentPos = CurrentMousePos - CurrentFingerPos;
+			Vector3 Delta = CurrentMousePos - CurrentFingerPos;
 
 			//If the Magnitude of X is bigger that Y, its not considered to Move the Camera.		
-			if(Mathf.Abs(CurrentPos.x) < Mathf.Abs(CurrentPos.y))
+			if(Mathf.Abs(Delta.x) < Mathf.Abs(Delta.y))
 			{
 				
 				if(CurrentMousePos.y > CurrentFingerPos.y)							// Check if is a Positive or Negative Movement.
@@ -186,8 +186,8 @@ public class SelectLevelScript : MonoBehaviour {
 					Part.transform.FindChild("LevelName").renderer.material.color = new Color32(142, 86, 33,255);
 				Part.renderer.material.mainTexture = Selected;
 
-				string[] Galick = Part.name.Split('-');
-				LevelName = Galick[1];
+				string[] nameParts = Part.name.Split('-');
+				LevelName = nameParts[1];
 				yield break;
 			}
 		if(ScaleItem)

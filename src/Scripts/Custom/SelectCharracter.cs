@@ -87,9 +87,9 @@ public class SelectCharracter : MonoBehaviour {
 
 			if(Input.GetMouseButtonUp(0) && CharracterSlide){
 				Vector3 EndMousePos = Input.mousePosition;
-				Vector3 CurrenPosition = EndMousePos - CurrentMousePos;
+				Vector3 Delta = EndMousePos - CurrentMousePos;
 
-				if(Mathf.Abs(CurrenPosition.x) > Mathf.Abs(CurrenPosition.y)){			// Good Detect if is a Vertical or Horizontal Move. 
+				if(Mathf.Abs(Delta.x) > Mathf.Abs(Delta.y)){			// Good Detect if is a Vertical or Horizontal Move. 
 					if(EndMousePos.x > CurrentMousePos.x)
 						MoveMePlease(-DivisorSpace);
 					else
@@ -99,10 +99,10 @@ public class SelectCharracter : MonoBehaviour {
 		}
 	}
 	public void MoveMePlease(float _Space){
-		int Verifyer = SlideLimit;
+		int PreviousLimit = SlideLimit;
 		if(_Space > 0) SlideLimit++; else SlideLimit--;								// Do You want to go left or right?
 		if(SlideLimit < 0 || SlideLimit >= transform.childCount){					// If its hitting a limit Cancel the Function.
-			SlideLimit = Verifyer;
+			SlideLimit = PreviousLimit;
 			return;
 		}
 			if(SlideLimit == 0)														// Enables and Disables the Arrows.

@@ -9,7 +9,7 @@ public class SlideVehicle : MonoBehaviour {
 	public Transform		CustomPoints;
 	
 	private bool 			CanSwipe = false;
-	private int				FrameRate = 0;
+	private int				HeldFrames = 0;
 	private Vector2			Start,End;
 
 	void Update () {
@@ -19,10 +19,10 @@ public class SlideVehicle : MonoBehaviour {
 		if(Input.GetMouseButtonDown(0))
 		{
 			if(RaycastImpact(btnSelect)){									// Check if is the select
-				FrameRate=0;
+				HeldFrames=0;
 				CanSwipe = false;
 			}else if(RaycastImpact(btnReturn)){								// Check if is the return
-				FrameRate=0;
+				HeldFrames=0;
 				CanSwipe = false;
 			}else{															// Else allow the Slide
 				CanSwipe = true;
@@ -30,29 +30,29 @@ public class SlideVehicle : MonoBehaviour {
 			}
 		}
 		if(Input.GetMouseButton(0) && CanSwipe)								// To make a Slide I waits that you press mouse down
-			FrameRate++;													// and release
-		if(FrameRate == 10)													// So it solves by itself
+			HeldFrames++;													// and release
+		if(HeldFrames == 10)													// So it solves by itself
 		{																	// When the Mouse is hold in 1/3 of a second
 			CanSwipe = false;
-			FrameRate = 0;
+			HeldFrames = 0;
 			End = (Vector2) Input.mousePosition;
-			Vector2 CurrentPos = End-Start;
+			Vector2 Delta = End-Start;
 
-			if(Mathf.Abs(CurrentPos.x)>Mathf.Abs(CurrentPos.y))					// Calculate if is a Slide or Static Hold
+			if(Mathf.Abs(Delta.x)>Mathf.Abs(Delta.y))					// Calculate if is a Slide or Static Hold
 			{
 				if(Start.x > End.x)
 					MyCamera.Slide(-1);
 				else
 					MyCamera.Slide(1);
 			}
-		}else if(Input.GetMouseButtonUp(0) && CanSwipe && FrameRate < 10)	// Before the limit and in Mouse release
+		}else if(Input.GetMouseButtonUp(0) && CanSwipe && HeldFrames < 10)	// Before the limit and in Mouse release
 		{																	// Execute the Calculation
 			CanSwipe = false;
-			FrameRate = 0;
+			HeldFrames = 0;
 			End = (Vector2) Input.mousePosition;
-			Vector2 CurrentPos = End-Start;
+			Vector2 Delta = End-Start;
 			
-			if(Mathf.Abs(CurrentPos.x)>Mathf.Abs(CurrentPos.y))
+			if(Mathf.Abs(Delta.x)>Mathf.Abs(Delta.y))
 			{
 				if(Start.x > End.x)
 					MyCamera.Slide(-1);
