@@ -67,25 +67,25 @@ public class TorqueLook : MonoBehaviour {
 		Vector3 torqueVector = angularVelocityController.Update(errorVector, Time.fixedDeltaTime);
 		rigidbody.AddRelativeTorque(torqueVector);
 		
-		float g = 0f;
+		float groundForce = 0f;
 
 		if(blWheel.isGrounded) {
-			g+=force;
+			groundForce+=force;
 		}
 		if(brWheel.isGrounded) {
-			g+=force;
+			groundForce+=force;
 		}
 		if(flWheel.isGrounded) {
-			g+=force;
+			groundForce+=force;
 		}
 		if(frWheel.isGrounded) {
-			g+=force;
+			groundForce+=force;
 		}
-		if(g == 0) {
-			g = force * 0.5f;
+		if(groundForce == 0) {
+			groundForce = force * 0.5f;
 		}
-		else if(g < force * 0.51) {
-			g = 0f;
+		else if(groundForce < force * 0.51) {
+			groundForce = 0f;
 		}
 		
 		if(car.AI) {
@@ -95,7 +95,7 @@ public class TorqueLook : MonoBehaviour {
 			}
 			
 			direction = Vector3.Normalize(aiTarget.transform.position - transform.position)*1f;
-			int t = 0;
+			int neighbours = 0;
 			Vector3 dir = Vector3.zero;
 			foreach(Car c in GM.cars) {
 				if(c == car) continue;
@@ -103,11 +103,11 @@ public class TorqueLook : MonoBehaviour {
 				if(dist > 5f) continue;
 				dist = 5f - dist;
 				dir+= (transform.position - c.transform.position) * dist*dist*dist;
-				t++;
+				neighbours++;
 			}
 			
-			if(t>0) {
-				dir /= (float)t;
+			if(neighbours>0) {
+				dir /= neighbours;
 				direction+=dir*0.01f;
 			}
 		}
@@ -123,7 +123,7 @@ public class TorqueLook : MonoBehaviour {
 		}
 		
 		
-		Vector3 errorFromCorrectLookingDirection = direction * g;
+		Vector3 errorFromCorrectLookingDirection = direction * groundForce;
 		
 		Vector3 headingError = Vector3.Cross(transform.forward, errorFromCorrectLookingDirection * 1f);
 
@@ -131,9 +131,9 @@ public class TorqueLook : MonoBehaviour {
 		rigidbody.AddRelativeTorque(torqueVector2);
 		
 		Vector3 forward = transform.forward;
-		Vector3 up = Vector3.Cross(Vector3.up, forward);
+		Vector3 right = Vector3.Cross(Vector3.up, forward);
 		
-		angle = Mathf.Clamp(Vector3.Angle(errorFromCorrectLookingDirection, forward) * (Vector3.Dot(errorFromCorrectLookingDirection, up) > 0 ? 1f : -1f), -40, 40);
+		angle = Mathf.Clamp(Vector3.Angle(errorFromCorrectLookingDirection, forward) * (Vector3.Dot(errorFromCorrectLookingDirection, right) > 0 ? 1f : -1f), -40, 40);
 	}
 	
 	void SetWheelRotation (Vector3 dir)
