@@ -8,18 +8,18 @@ public class SyncronizeRotation : MonoBehaviour {
 	void Start () {
 		
 		oRot = transform.localEulerAngles.z;
-		ws = GetComponent<WheelSincronize>();
+		wheel = GetComponent<WheelSincronize>();
 	}
 	
 	private float oRot;
 
-	private WheelSincronize ws;
+	private WheelSincronize wheel;
 	void Update () {
 		
 		if(look.enabled) {
-			if(ws!=null) {
-				if(ws.CorrespondingCollider.isGrounded) {
-					ws.steerAngle = Mathf.Lerp(ws.steerAngle, look.angle, Time.deltaTime);
+			if(wheel!=null) {
+				if(wheel.CorrespondingCollider.isGrounded) {
+					wheel.steerAngle = Mathf.Lerp(wheel.steerAngle, look.angle, Time.deltaTime);
 				}
 			}
 			else {
@@ -29,8 +29,8 @@ public class SyncronizeRotation : MonoBehaviour {
 			}
 		}
 		else {
-			if(ws!=null) {
-				ws.steerAngle = Car.axisHorizontal * 20f;
+			if(wheel!=null) {
+				wheel.steerAngle = Car.axisHorizontal * 20f;
 			}
 			else {
 				Vector3 v = transform.localEulerAngles;

@@ -67,10 +67,10 @@ public class WheelSincronize : MonoBehaviour {
 	
 	void Update () {
 		
-		Vector3 direction = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
+		Vector3 center = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
 		
 		
-		if (Physics.Raycast(direction, -CorrespondingCollider.transform.up, out hit, CorrespondingCollider.suspensionDistance + CorrespondingCollider.radius, (1<<9))) { //Si hay algo debajo del coche
+		if (Physics.Raycast(center, -CorrespondingCollider.transform.up, out hit, CorrespondingCollider.suspensionDistance + CorrespondingCollider.radius, (1<<9))) { //Si hay algo debajo del coche
 			
 			transform.position = hit.point + CorrespondingCollider.transform.up * CorrespondingCollider.radius;
 			
@@ -190,7 +190,7 @@ public class WheelSincronize : MonoBehaviour {
 				audio.enabled = false;
 			}
 			
-			transform.position = direction - CorrespondingCollider.transform.up * CorrespondingCollider.suspensionDistance;
+			transform.position = center - CorrespondingCollider.transform.up * CorrespondingCollider.suspensionDistance;
 		}
 		
 		if(tire != null) {
