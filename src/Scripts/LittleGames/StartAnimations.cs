@@ -129,16 +129,16 @@ public class StartAnimations : MonoBehaviour
             Transform start = null;
             Transform end = null;
 
-			foreach(Transform queue in t)
+			foreach(Transform point in t)
 			{
-				switch(queue.name)
+				switch(point.name)
 				{
 		            case "PosStart":
-		                start = queue;
+		                start = point;
 		                break;
 
 		            case "PosEnd":
-		                end = queue;
+		                end = point;
 		                break;
 		        }
             }

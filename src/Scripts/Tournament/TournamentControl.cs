@@ -135,27 +135,27 @@ public class TournamentControl : MonoBehaviour {
         lastTournament = Selected;
 
 
-        TournamentMode.CircuitDesc[] myDesc = Selected.circuits;
+        TournamentMode.CircuitDesc[] circuits = Selected.circuits;
 		
         tournamentTitle.text = StringHelper.StringBreaker(Selected.localizedName, 23);
-        startLevel.text = tournamentMode.GetStartsTournament(Selected).ToString() + "/" + (myDesc.Length * 3).ToString();
+        startLevel.text = tournamentMode.GetStartsTournament(Selected).ToString() + "/" + (circuits.Length * 3).ToString();
         
-        switch(myDesc.Length)
+        switch(circuits.Length)
         {
             case 3:
-                frame3.Configure(myDesc, underConstruction, positions);
+                frame3.Configure(circuits, underConstruction, positions);
                 frame3.anim.Show();
                 break;
             case 4:
-                frame4.Configure(myDesc, underConstruction, positions);
+                frame4.Configure(circuits, underConstruction, positions);
                 frame4.anim.Show();
                 break;
             case 5:
-                frame5.Configure(myDesc, underConstruction, positions);
+                frame5.Configure(circuits, underConstruction, positions);
                 frame5.anim.Show();
                 break;
             case 6:
-                frame6.Configure(myDesc, underConstruction, positions);
+                frame6.Configure(circuits, underConstruction, positions);
                 frame6.anim.Show();
                 break;
         }
