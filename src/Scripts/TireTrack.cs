@@ -74,7 +74,6 @@ public class TireTrack : MonoBehaviour {
 			tris[v * 6 + 5] = v*2 + 1;
 			
 			mesh.triangles = tris;
-			tris = null;
 		}
 		
 		Color[] addcol = mesh.colors;
@@ -84,9 +83,6 @@ public class TireTrack : MonoBehaviour {
 		
 		filter.mesh = mesh;
 		meshSize++;
-		verts=null;
-		uvs=null;
-		addcol=null;
 	}
 	
 }
