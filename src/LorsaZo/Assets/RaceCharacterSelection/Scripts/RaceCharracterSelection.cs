@@ -20,13 +20,13 @@ public class RaceCharracterSelection : MonoBehaviour {
 		Transform MasterPivot = Moto.FindChild("pivot_master");
 		Transform CharPivot = newChara.transform.FindChild("MasterPivot");
 		
-		GameObject father = Instantiate(new GameObject("Charracter_" + CharracterName), CharPivot.position, CharPivot.rotation) as GameObject;
+		GameObject holder = Instantiate(new GameObject("Charracter_" + CharracterName), CharPivot.position, CharPivot.rotation) as GameObject;
 		
-		newChara.transform.parent = father.transform;
-		father.transform.parent = Moto;
-		father.transform.localPosition = MasterPivot.localPosition;
-		father.transform.localScale /= 2;
-		father.transform.localEulerAngles = new Vector3(270, 90, 0);
+		newChara.transform.parent = holder.transform;
+		holder.transform.parent = Moto;
+		holder.transform.localPosition = MasterPivot.localPosition;
+		holder.transform.localScale /= 2;
+		holder.transform.localEulerAngles = new Vector3(270, 90, 0);
 		return newChara.animation;
 	}
 }
