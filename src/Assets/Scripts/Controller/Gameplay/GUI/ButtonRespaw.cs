@@ -12,11 +12,11 @@ public class ButtonRespaw : MonoBehaviour
 
     private void Awake()
     {
-        this.anim = base.GetComponent<ShowAndHideAnim>();
+        this.anim = GetComponent<ShowAndHideAnim>();
         this.anim.HideImd();
-        this.button.onClick += new System.Action(this.OnButtonRespawClick);
-        GM.NewLap += new System.Action(this.StartButton);
-        base.enabled = false;
+        this.button.onClick += OnButtonRespawClick;
+        GM.NewLap += StartButton;
+        enabled = false;
 
     }
 
@@ -54,7 +54,7 @@ public class ButtonRespaw : MonoBehaviour
     }
     private void StartButton()
     {
-        GM.NewLap -= new System.Action(this.StartButton);
-        base.enabled = true;
+        GM.NewLap -= StartButton;
+        enabled = true;
     }
 }

@@ -38,16 +38,13 @@ public class MultiplayerConnection : MonoBehaviour {
 		MultState = Propieties.TypeGame;
 		Transform TypeConnection = transform.FindChild("TypeConnection");
 		Transform TypeGame = transform.FindChild("TypeGame");
-		Transform Son;
 		foreach(Transform child in TypeConnection) {
-			Son = child;
-			iTween.ColorTo(Son.gameObject, iTween.Hash("a", 0, "time", 0.25f));
+			iTween.ColorTo(child.gameObject, iTween.Hash("a", 0, "time", 0.25f));
 		}
 		TypeGame.gameObject.SetActive(true);
 		foreach(Transform child in TypeGame) {
-			Son = child;
-			Son.renderer.material.color = new Color(1, 1, 1, 0);
-			iTween.ColorTo(Son.gameObject, iTween.Hash("a", 1, "time", 0.25f));
+			child.renderer.material.color = new Color(1, 1, 1, 0);
+			iTween.ColorTo(child.gameObject, iTween.Hash("a", 1, "time", 0.25f));
 		}
 		yield return new WaitForSeconds(0.25f);
 		TypeConnection.gameObject.SetActive(false);
@@ -57,16 +54,13 @@ public class MultiplayerConnection : MonoBehaviour {
 		MultState = Propieties.JoinCharracters;
 		Transform TypeGame = transform.FindChild("TypeGame");
 		Transform JoinCharracters = transform.FindChild("JoinCharracters");
-		Transform Son;
 		foreach(Transform child in TypeGame) {
-			Son = child;
-			iTween.ColorTo(Son.gameObject, iTween.Hash("a", 0, "time", 0.25f));
+			iTween.ColorTo(child.gameObject, iTween.Hash("a", 0, "time", 0.25f));
 		}
 		JoinCharracters.gameObject.SetActive(true);
 		foreach(Transform child in JoinCharracters) {
-			Son = child;
-			Son.renderer.material.color = new Color(1, 1, 1, 0);
-			iTween.ColorTo(Son.gameObject, iTween.Hash("a", 1, "time", 0.25f));
+			child.renderer.material.color = new Color(1, 1, 1, 0);
+			iTween.ColorTo(child.gameObject, iTween.Hash("a", 1, "time", 0.25f));
 		}
 		yield return new WaitForSeconds(0.25f);
 		TypeGame.gameObject.SetActive(false);
