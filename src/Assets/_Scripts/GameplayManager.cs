@@ -83,7 +83,6 @@ public class GameplayManager : MonoBehaviour
 		}
 		ncars.Sort(delegate(Car x, Car y) {return String.CompareOrdinal(x.name, y.name);});
 		cars = ncars.ToArray();
-		ncars = null;
 		
 		for(int i = 0; i < cars.Length; i++)
 		{
@@ -227,7 +226,7 @@ public class GameplayManager : MonoBehaviour
 		for(int i = 0; i < circuitList.Length; i++)
 			if(circuitList[i] != null && circuitList[i].name.Equals(currentCircuitName))
 			{
-				GM.tournametIndexPist = i++;
+				GM.tournametIndexPist = i;
 				break;
 			}
 			
