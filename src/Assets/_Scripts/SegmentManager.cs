@@ -39,7 +39,6 @@ public class SegmentManager : MonoBehaviour {
 		GM.NewLap -= NewLap;
 	}
 	
-	private static System.Comparison<ItenSegment> cl;
 	public static void AddSegment(ItenSegment seg)
 	{
 		if(segments == null)

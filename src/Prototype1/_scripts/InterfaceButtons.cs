@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class InterfaceButtons : MonoBehaviour {
 
@@ -26,8 +25,6 @@ public class InterfaceButtons : MonoBehaviour {
     public GameObject ConfirmPopUp;
     public GameObject BuyPopUp;
     public GameObject BuyUpgradePopUp;
-
-	private static Dictionary<string, int> dd;
 
 void  Update ()
 {
